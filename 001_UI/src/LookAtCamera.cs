@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class LookAtCamera : MonoBehaviour 
+{
+    private Camera cameraToLookAt;
+
+    private GameObject myContainer;
+
+    // Use this for initialization
+    private void Awake()
+    {
+        if (cameraToLookAt == null)
+        {
+            cameraToLookAt = Camera.main;
+        }
+
+        // The anchor stays where this object was at Awake. The sprite is aimed at the anchor
+        // offset against the camera's facing, so it lies parallel to the camera's view plane.
+        myContainer = new GameObject();
+        myContainer.name = "GRP_" + gameObject.gameObject.name;
+        myContainer.transform.position = base.gameObject.transform.position;
+    }
+
+    private void Update()
+    {
+        transform.LookAt(myContainer.transform.position + cameraToLookAt.transform.rotation * Vector3.back,
+        cameraToLookAt.transform.rotation * Vector3.up);
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the engine's UIBehaviour (UnityEngine.EventSystems): the base of the UI
+// components, with the engine's messages as overridable methods.
+namespace UnityEngine.EventSystems
+{
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		protected virtual void Awake() {}
+
+		protected virtual void OnEnable() {}
+
+		protected virtual void Start() {}
+
+		protected virtual void OnDisable() {}
+
+		protected virtual void OnDestroy() {}
+
+		public virtual bool IsActive()
+		{
+			return isActiveAndEnabled;
+		}
+	}
+}

@@ -4,6 +4,7 @@ using System.IO;
 using Core;
 using ProtoBuf;
 using Serialization;
+using Serializer = Serialization.Serializer;
 using Messages;
 using System.Collections.Generic;
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using LordaRa;
 
 /// <summary>
 /// Plays one preset camera path at a time and, when it ends, switches camera state and UI to match

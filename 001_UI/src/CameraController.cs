@@ -14,6 +14,7 @@ using Network;
 public class CameraController : Singleton<CameraController>
 {
     public enum ButtonState{None, Hidden,Visible}
+    public enum Animation { Intro = 10 }
     public ButtonState buttonState = ButtonState.None;
     public Texture2D maskTexture;
 
@@ -192,7 +193,7 @@ public class CameraController : Singleton<CameraController>
             {
                 OnBackSteal();
             }
-            else if(GameManager.instance.localUser.state == (int) User.States.First_Steal)
+            else if(GameManager.instance.localUser.state == (int) GameManager.UserStates.steal)
             {
                 Quit();
             }
@@ -419,11 +420,11 @@ public class CameraController : Singleton<CameraController>
         }
         else if(UIManager.instance.CurrentScreen == UIManager.Screen.Friend)
         {
-            UIManager.instance.CloseAttackRevengeFriendsList();
+            UIManager.instance.CloseAttackRevengeFriendsList(true);
         }
         else if(UIManager.instance.CurrentScreen == UIManager.Screen.Revenge)
         {
-            UIManager.instance.CloseAttackRevengeFriendsList();
+            UIManager.instance.CloseAttackRevengeFriendsList(true);
         }
         else if(UIManager.instance.CurrentScreen == UIManager.Screen.AttackResult)
         {

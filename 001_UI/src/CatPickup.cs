@@ -3,7 +3,6 @@ using UnityEngine.EventSystems;
 using System;
 using System.Collections.Generic;
 using Config;
-using Util;
 using Core;
 using UI;
 using Network;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Core.Timer;
 
 /// <summary>
 /// Drives a looping four-phase sky: each phase lasts a quarter of dayCycleLength and blends skybox

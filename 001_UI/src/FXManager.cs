@@ -124,7 +124,7 @@ public class FXManager : Singleton<FXManager>
                 break;
             case SpinnerResult.ResultType.Defend:
                 AudioController.Play("sfxSpinShield");
-                TownManager.instance.ActivateShield();
+                TownManager.instance.ActivateShield(true, true);
                 ShowDefendFX();
                 break;
             case SpinnerResult.ResultType.Energy:
@@ -404,7 +404,7 @@ public class FXManager : Singleton<FXManager>
     {
         AudioController.Play("sfxSpinShield");
         // The shield is activated and its sound is played for every type, not only for type 1.
-        TownManager.instance.ActivateShield();
+        TownManager.instance.ActivateShield(true, true);
         if (type == 1) // Shields
             ShowDailyRewardDefendFX();
         else

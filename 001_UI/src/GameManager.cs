@@ -471,11 +471,11 @@ public class GameManager : Singleton<GameManager>
 		{
 			UIManager.instance.ShowBasicPopUp(Language.Get("POPUP_GENERIC_ERROR_TITLE"), Language.Get("POPUP_SPIN_ERROR_TEXT"), true);
 		}
-		else if (result == (int)SpinPayload.SpinResults.attack)
+		else if (result == (int)Spinner.SpinnerResult.ResultType.Attack)
 		{
 			UIManager.instance.CurrentScreen = UIManager.Screen.Attack;
 		} 
-		else if (result == (int)SpinPayload.SpinResults.steal)
+		else if (result == (int)Spinner.SpinnerResult.ResultType.Steal)
 		{
 			UIManager.instance.CurrentScreen = UIManager.Screen.Steal;
 		}
@@ -519,12 +519,12 @@ public class GameManager : Singleton<GameManager>
 		
 		// Only targets[0] is attacked, while a steal receives the whole targets list. Either path
 		// uses up energy afterwards.
-		if (spinResult.result == (int)SpinPayload.SpinResults.attack)
+		if (spinResult.result == (int)Spinner.SpinnerResult.ResultType.Attack)
 		{
 			StartCoroutine(AttackManager.instance.BeginAttack(spinResult.targets[0], false));			
 			VideoRewardManager.instance.UpdateEnergy(false);			
 		}
-		else if (result == (int)SpinPayload.SpinResults.steal)
+		else if (result == (int)Spinner.SpinnerResult.ResultType.Steal)
 		{
 			StealManager.instance.BeginSteal(spinResult.targets, false);        
 			VideoRewardManager.instance.UpdateEnergy(false);
@@ -715,7 +715,7 @@ public class GameManager : Singleton<GameManager>
 				// showing.
 				if (loginResponse.targets != null && loginResponse.targets.Count > 0)
 				{
-					FXManager.instance.LoadingFX((int)FXManager.LoadingFXType.Attack);
+					FXManager.instance.LoadingFX((int)UserStates.attack);
 					yield return StartCoroutine(AttackManager.instance.BeginAttack(loginResponse.targets[0], true));
 					
 					eventSystem.enabled = true;
@@ -725,7 +725,7 @@ public class GameManager : Singleton<GameManager>
 				Debug.Log("------->target NULL");
 				break;
 			case UserStates.steal:
-				FXManager.instance.LoadingFX((int)FXManager.LoadingFXType.Spin);
+				FXManager.instance.LoadingFX((int)UserStates.steal);
 				yield return StealManager.instance.BeginSteal(loginResponse.targets, true);
 				eventSystem.enabled = true;
 				break;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using UI;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using VoxelBusters.NativePlugins;
 using VoxelBusters.Utility;
 
@@ -40,13 +41,13 @@ public class GameServicesManager : Core.Singleton<GameServicesManager>
     protected override void OnEnable()
     {
         base.OnEnable();
-        UIManager.OnUserLevelChanged += UserLevelChanged;
+        UIManager.OnUserLevelChanged += HandleUserLevelChanged;
     }
 
     protected override void OnDisable()
     {
         base.OnDisable();
-        UIManager.OnUserLevelChanged -= UserLevelChanged;
+        UIManager.OnUserLevelChanged -= HandleUserLevelChanged;
     }
 
     /// <summary>
@@ -121,6 +122,12 @@ public class GameServicesManager : Core.Singleton<GameServicesManager>
         {
             closeCallback();
         }
+    }
+
+    // A [Conditional] method cannot be a delegate target, so the event calls it through this one.
+    private void HandleUserLevelChanged(string newLevel)
+    {
+        UserLevelChanged(newLevel);
     }
 
     /// <summary>

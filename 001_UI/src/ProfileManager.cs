@@ -1,7 +1,6 @@
 using Core;
 using Metrics;
 using Network;
-using Store;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

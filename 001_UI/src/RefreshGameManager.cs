@@ -5,7 +5,7 @@ using Utils;
 using Core;
 using UI;
 using Metrics;
-using Screen = UI.Screen;
+using Screen = UI.UIManager.Screen;
 
 public class RefreshGameManager : MonoBehaviour {
   void OnApplicationFocus( bool focusStatus )

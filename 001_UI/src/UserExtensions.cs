@@ -157,14 +157,14 @@ public static class UserExtensions {
           // The e-mail read from the social login is sent to the server by a coroutine hosted on
           // the camera controller.
           CameraController.instance.StartCoroutine(
-            Network.Client.instance.SetUserEmail(GameManager.instance.localUser.id, fbemail)
+            Network.Client.instance.SetUserEmail(GameManager.instance.localUser.id, fbemail, null)
           );
         }
       });
     }
   }
 
-  public static void SetUserEmail(Messages.User localUser) {
+  public static void SetUserEmail(this Messages.User localUser) {
      Debug.Log("------->email=" + localUser.email);
      // The request is made only while the stored e-mail is empty.
      if (string.IsNullOrEmpty(localUser.email)) {

@@ -129,7 +129,7 @@ public class Wheel : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHan
 
 	void IBeginDragHandler.OnBeginDrag(PointerEventData eventData)
 	{
-		if (Singleton<UIManager>.instance.CurrentScreen != UIViewId.SPINNER)
+		if (Singleton<UIManager>.instance.CurrentScreen != UIManager.Screen.Wheel)
 		{
 			return;
 		}
@@ -329,7 +329,7 @@ public class Wheel : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHan
 			return;
 		}
 
-		if(GameManager.instance.localUser.state != UserState.INGAME)
+		if(GameManager.instance.localUser.state != (int)GameManager.UserStates.none)
 		{
 			return;
 		}
@@ -379,7 +379,7 @@ public class Wheel : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHan
 			return;
 		}
 
-		if (GameManager.instance.localUser.state != UserState.INGAME)
+		if (GameManager.instance.localUser.state != (int)GameManager.UserStates.none)
 		{
 			return;
 		}

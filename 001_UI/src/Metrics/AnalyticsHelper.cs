@@ -46,7 +46,7 @@ namespace Metrics
             }
         }
 
-        public void Log(string eventCategory, string eventName, string mainLabel, int mainValue, IDictionary<string, object> parameters, Platform platform = Platform.Facebook)
+        public void Log(string eventCategory, string eventName, string mainLabel, int mainValue, IDictionary<string, object> parameters = null, Platform platform = Platform.Facebook)
         {
             if ((platform & Platform.Google) != 0)
             {
@@ -64,14 +64,14 @@ namespace Metrics
             }
         }
 
-        public void LogServer(UIManager.Screen origin, string type, List<string> parameters)
+        public void LogServer(UIManager.Screen origin, string type, List<string> parameters = null)
         {
             // The last argument is false for ordinary events and true for onboarding. The server
             // reply is ignored.
             StartCoroutine(Client.instance.Event(GameManager.instance.localUser, origin.ToString(), type, parameters, LogServerCallback, false));
         }
 
-        public void LogOnboarding(UIManager.Screen origin, string type, List<string> parameters)
+        public void LogOnboarding(UIManager.Screen origin, string type, List<string> parameters = null)
         {
             StartCoroutine(Client.instance.Event(GameManager.instance.localUser, origin.ToString(), type, parameters, LogServerCallback, true));
         }

@@ -179,7 +179,7 @@ namespace Network
 			var steps = Mathf.Max(0, Mathf.FloorToInt (spinsToRefill / amount) - 1);
 			// Continuing the example: (2 * 300000) / 1000 + 120 = 720 seconds until energy is
 			// full.
-			long timeToNotify = ((steps * timeframe) / 1000) + currentStateTime;
+			long timeToNotify = (long)(((steps * timeframe) / 1000) + currentStateTime);
 
 			if (m_Debug) {
 
@@ -416,7 +416,7 @@ namespace Network
 								else if (invalidVersion)
 								{
 									Debug.Log("Lost Warning + Invalid Vers");
-									Core.Singleton<UIManager>.instance.ShowBasicPopUp(Language.Get("INVALID_VERSION_TITLE"), Language.Get("INVALID_VERSION_TEXT"), Language.Get("INVALID_VERSION_BUTTON"));
+									Core.Singleton<UIManager>.instance.ShowBasicPopUp(Language.Get("INVALID_VERSION_TITLE"), Language.Get("INVALID_VERSION_TEXT"), Language.Get("INVALID_VERSION_BUTTON"), null, null);
 								}
 							}
 

@@ -349,7 +349,7 @@ namespace Town{
 
             SendMetrics("Object_purchased_Done", (ItemType)itemSelection, newItemLevel, instance.PriceForItem(itemSelection, newItemLevel - 1));
             if (GameManager.instance.localUser.level == 0
-                && itemSelection == (int)ItemType.Pet
+                && itemSelection == (int)ItemType.pet
                 && newItemLevel == 5)
             {
                 GameServicesManager.instance.CompleteAchievement(GameServicesManager.AchievementId.PetCollector);
@@ -475,7 +475,7 @@ namespace Town{
 
             SendMetrics("Object_repared_Done", (ItemType)itemSelection, itemLevel, instance.PriceForItem(itemSelection, itemLevel));
             if (GameManager.instance.localUser.level == 0
-                && itemSelection == (int)ItemType.Pet
+                && itemSelection == (int)ItemType.pet
                 && newItemLevel == 5)
             {
                 GameServicesManager.instance.CompleteAchievement(GameServicesManager.AchievementId.PetCollector);

@@ -2,7 +2,7 @@ using System.Collections;
 using Core;
 using Manager;
 using Messages;
-using UI.Town;
+using Town;
 using UnityEngine;
 using UnityEngine.UI;
 using Metrics;

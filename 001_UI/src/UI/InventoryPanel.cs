@@ -179,7 +179,7 @@ namespace UI
 
                 for (int e = 0; e < m_Rows[c].items.Count; e++) {
                     // default icon
-                    m_Rows[c].items[e].icon.sprite = Town.TownItemHelper.GetSprite(Singleton<GameManager>.instance.localUser.level, e + 1, c);
+                    m_Rows[c].items[e].icon.sprite = Town.TownItemHelper.GetSprite(Singleton<GameManager>.instance.localUser.level, e + 1, c, Town.ItemState.Normal);
                     
                     // default price
                     m_Rows[c].items[e].price = Utils.Formater.ToSignedCurrency(Singleton<Town.TownManager>.instance.PriceForItem(c, e + 1));

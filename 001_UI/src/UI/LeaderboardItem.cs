@@ -4,7 +4,6 @@ using UnityEngine;
 using TMPro;
 using Core;
 using UnityEngine.UI;
-using Gameplay;
 using Messages;
 using Utils;
 

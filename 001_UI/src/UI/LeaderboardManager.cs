@@ -4,8 +4,6 @@ using Core;
 using UnityEngine.UI;
 using Messages;
 using Utils;
-using Stores;
-using Gameplay;
 
 namespace UI
 {

@@ -31,7 +31,7 @@ namespace UI
         [SerializeField]
         private Text m_OldUserNameText;
 
-		public void SetActiveNewGameScreen(bool active, Action newGameCallback, Action fbCallback, string oldUserName = null)
+		public void SetActiveNewGameScreen(bool active, Action newGameCallback = null, Action fbCallback = null, string oldUserName = null)
         {
 			m_NewGameCallback = newGameCallback;
 			m_ConnectToFBCallback = fbCallback;

@@ -77,7 +77,7 @@ namespace UI
 
             // With no local user the current screen is not used as the return target; Close falls
             // back to the wheel.
-            if (GameManager.instance.localUser.state != LocalUser.State.NoUser)
+            if (GameManager.instance.localUser.state != (int)GameManager.UserStates.none)
             {
                 m_LastScreen = UIManager.instance.CurrentScreen;
             }

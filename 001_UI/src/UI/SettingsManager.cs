@@ -10,6 +10,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Utils;
 using Serialization;
+using Serializer = Serialization.Serializer;
 using Metrics;
 
 using Prime31.ZestKit;

@@ -598,7 +598,7 @@ namespace UI
         private void BragClicked(string socialId, int coinsReward)
         {
             AudioController.Play("sfxBtnClick");
-            FacebookHelper.Brag(socialId, BragTypes.Steal, coinsReward.ToString());
+            FacebookHelper.Brag(socialId, BragTypes.Steal, coinsReward.ToString(), null);
             SendRewardButtonMetric(true);
             AnalyticsHelper.instance.LogButton("BragReward", UIManager.instance.CurrentScreen.ToString());
         }

@@ -3,6 +3,7 @@ using Core;
 using System.IO;
 using System.Collections.Generic;
 using Serialization;
+using Serializer = Serialization.Serializer;
 using System;
 using Messages;
 

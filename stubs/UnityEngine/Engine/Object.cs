@@ -86,10 +86,12 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			List<T> found = new List<T>();
-			foreach (Object o in World.Find(typeof(T), false))
+			foreach (Object o in FindObjectsOfType(typeof(T)))
 				found.Add((T)o);
 			return found.ToArray();
 		}
+
+		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(World.Find(type, false)).ToArray(); }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)World.Clone(original, null, false, null, null); }
 

@@ -75,8 +75,10 @@ namespace UnityEngine
 				return null;
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
+				// A blank model: an art prefab draws through a renderer with a blank material.
 				GameObject go = new GameObject(name, true);
-				return type == typeof(GameObject) ? go : go.AddComponent(type);
+				go.AddComponent<MeshRenderer>();
+				return type == typeof(GameObject) ? go : go.GetComponent(type) ?? go.AddComponent(type);
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type))
 			{

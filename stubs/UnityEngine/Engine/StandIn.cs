@@ -237,6 +237,7 @@ namespace UnityEngine.StandIn
 			{
 				World.suspend--;
 			}
+			World.SceneOrder(created);
 			foreach (GameObject go in created)
 				World.RefreshTree(go);
 			World.RefreshAll();

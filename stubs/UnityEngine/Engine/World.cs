@@ -146,6 +146,17 @@ namespace UnityEngine.StandIn
 				RefreshTree(child.gameObject);
 		}
 
+		// A loaded scene's behaviours start in hierarchy order (roots in order, depth first), as
+		// they stand in the scene.
+		internal static void SceneOrder(IEnumerable<GameObject> roots)
+		{
+			List<MonoBehaviour> ordered = new List<MonoBehaviour>();
+			foreach (GameObject root in roots)
+				ordered.AddRange(root.GetComponentsInChildren<MonoBehaviour>(true));
+			s_Behaviours.RemoveAll(ordered.Contains);
+			s_Behaviours.AddRange(ordered);
+		}
+
 		internal static void RefreshAll()
 		{
 			foreach (GameObject root in roots.ToArray())

@@ -74,11 +74,24 @@ namespace Host
 			new object[] { typeof(UI.ProgressBarController), null, typeof(UnityEngine.UI.Image) },
 			new object[] { typeof(UI.UIManager), null, typeof(Animator) },
 			new object[] { typeof(WorldTiles.WorldTilesManager), "m_TransitionPrefab", typeof(MeshRenderer) },
+			// SpriteSwapAnimator.Start reads the Image it swaps sprites on.
+			new object[] { typeof(SpriteSwapAnimator), null, typeof(UnityEngine.UI.Image) },
+			// InvitePanel swaps the select-all button's sprite; LeaderboardItem's row is its own button.
+			new object[] { typeof(UI.InvitePanel), "m_SelectAllButton", typeof(UnityEngine.UI.Image) },
+			new object[] { typeof(UI.LeaderboardManager), "m_Prefab", typeof(UnityEngine.UI.Button) },
+			// The daily reward's key, padlocks and strong box are tapped through their colliders
+			// (Activate* enable them); the strong box shakes when it cannot open.
+			new object[] { typeof(KeyHover), null, typeof(BoxCollider) },
+			new object[] { typeof(GeneralPadlockHover), null, typeof(BoxCollider) },
+			new object[] { typeof(SafeBoxHover), null, typeof(BoxCollider) },
+			new object[] { typeof(SafeBoxHover), null, typeof(ObjectShake) },
+			// The energy label that UserInfoScreen.UpdateEnergy writes into (a Text or a TMP text).
+			new object[] { typeof(UI.UserInfoScreen), "m_UserEnergyText", typeof(UnityEngine.UI.Text) },
 		};
 
 		public static void Register()
 		{
-			Scenes.Register(0, splash, () => { Carry(); SetUpSplash(); });
+			Scenes.Register(0, splash, () => { Carry(); SetUpSplash(); SetUpTown(); SetUpCamera(); SetUpWheel(); SetUpSocial(); SetUpRewards(); SetUpCollection(); SetUpRaids(); });
 			Scenes.Register(1, game, Carry);
 		}
 
@@ -90,6 +103,217 @@ namespace Host
 			// The version file ships in Resources (versions.txt maps this version to Local).
 			Set(splashLoader, "m_LoadFromResource", true);
 			Set(splashLoader, "m_Resource", "versions");
+		}
+
+		static void SetUpTown()
+		{
+			// The town prefab that TownManager instantiates: a Town with its five items (item0..item4,
+			// Town.c_ItemsInTown, each a TownItem drawn by the SpriteRenderer its Awake reads) and the
+			// platform and rocks renderers that Town.ChangeTownPlatform textures.
+			GameObject prefab = Scenes.Prefab("Town");
+			NewTown(prefab);
+			Set(UnityEngine.Object.FindObjectOfType<global::Town.TownManager>(), "m_TownPrefab", prefab);
+		}
+
+		static global::Town.Town NewTown(GameObject owner)
+		{
+			var items = new global::Town.TownItem[global::Town.Town.c_ItemsInTown];
+			for (int i = 0; i < items.Length; i++)
+			{
+				GameObject item = Child(owner, "item" + i);
+				item.AddComponent<SpriteRenderer>();
+				items[i] = item.AddComponent<global::Town.TownItem>();
+			}
+			var town = owner.AddComponent<global::Town.Town>();
+			Set(town, "m_townItems", items);
+			Set(town, "m_TownPlatformRenderer", Child(owner, "platform").AddComponent<MeshRenderer>());
+			Set(town, "m_AdditionalRocksRenderer", Child(owner, "rocks").AddComponent<MeshRenderer>());
+			// The shield that a failed attack raises on the target town (Town.ActivateShield fades its
+			// renderer's colour along the gradients).
+			GameObject shield = Child(owner, "m_Shield");
+			shield.AddComponent<MeshRenderer>();
+			Set(town, "m_Shield", shield);
+			Set(town, "m_ShieldGradient", new Gradient());
+			Set(town, "m_ShieldGradientTown", new Gradient());
+			return town;
+		}
+
+		static void SetUpRaids()
+		{
+			// The attack marker on each raidable item of an attack town (TownItem.CreateAttackSprite):
+			// a sprite prefab, and a sprite and offsets per item type (0-4).
+			var markers = UnityEngine.Object.FindObjectOfType<global::Town.TownSpritesDictionary>();
+			GameObject marker = Scenes.Prefab("AttackMarker");
+			marker.AddComponent<SpriteRenderer>();
+			Set(markers, "m_itemSpritePrefab", marker);
+			Set(markers, "m_AttackSprites", Sprites("attackMarker", global::Town.Town.c_ItemsInTown));
+			Set(markers, "m_AttackSpritesPosX", new float[global::Town.Town.c_ItemsInTown]);
+			Set(markers, "m_AttackSpritesPosY", new float[global::Town.Town.c_ItemsInTown]);
+			Set(markers, "m_AttackSpritesPosZ", new float[global::Town.Town.c_ItemsInTown]);
+			// The steal prefab: three towns (TownManager.CreateStealTowns reads them in children) with
+			// the owner's avatar, name, loot, crown and effects, each sliding aside when another is
+			// picked (StealPanel.DoSelectTarget).
+			GameObject steal = Scenes.Prefab("StealTowns");
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject owner = Child(steal, "town" + i);
+				global::Town.Town town = NewTown(owner);
+				owner.AddComponent<MoveObjectLerping>();
+				Set(town, "m_UserAvatar", Child(Child(owner, "avatarFrame"), "m_UserAvatar").AddComponent<SpriteRenderer>());
+				Set(town, "m_Crown", Child(owner, "m_Crown").AddComponent<SpriteRenderer>());
+				town.m_FXFatCat = Child(owner, "m_FXFatCat");
+				town.m_Confetti = Child(owner, "m_Confetti");
+				town.m_UserName = Child(owner, "m_UserName").AddComponent<TextMesh>();
+				town.m_UserTreasure = Child(owner, "m_UserTreasure").AddComponent<TMPro.TextMeshPro>();
+			}
+			Set(UnityEngine.Object.FindObjectOfType<global::Town.TownManager>(), "m_StealTownPrefab", steal);
+		}
+
+		static void SetUpCamera()
+		{
+			// The camera's paths, indexed by CameraController's PATH_ constants (0..LAST_VALID_PATH).
+			var paths = UnityEngine.Object.FindObjectOfType<CamPathController>();
+			var travellings = new CameraPathAnimator[CameraController.LAST_VALID_PATH + 1];
+			for (int i = 0; i < travellings.Length; i++)
+			{
+				travellings[i] = Child(paths.gameObject, "path" + i).AddComponent<CameraPathAnimator>();
+			}
+			paths.travellings = travellings;
+			// The diaphragm's frames: SpriteSwapAnimator loops over them (none would divide by zero).
+			UnityEngine.Object.FindObjectOfType<SpriteSwapAnimator>().texturesToShow = new[] { Resources.Load<Sprite>("diaphragme") };
+		}
+
+		static void SetUpWheel()
+		{
+			var references = UnityEngine.Object.FindObjectOfType<GameReferences>();
+			Wheel wheel = references.wheelManager;
+			// The wheel asks the server for each result, and has 16 slots of 22.5 degrees (Wheel.OnSpinResult).
+			Set(wheel, "m_UseServer", true);
+			Set(wheel, "m_Slots", 16);
+			// It turns about its z axis, slot 0 up; force and spin time bring it to full speed before
+			// the stop search, whose threshold is one physics step's turn at that speed.
+			Set(wheel, "m_SpinAxis", Vector3.forward);
+			Set(wheel, "m_Forward", Vector3.up);
+			Set(wheel, "m_SpinForce", 20f);
+			Set(wheel, "m_SpinTime", 1f);
+			// The settling ease: half a turn in two seconds, so the wheel stops on the searched slot.
+			Set(wheel, "m_Results", new[] { new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(2f, 180f)) });
+			// The spin button (GameReferences.spinnerButton) carries the SpinnerButtonController of this wheel.
+			var button = references.spinnerButton.gameObject.AddComponent<Spinner.SpinnerButtonController>();
+			Set(button, "m_Animator", button.gameObject.AddComponent<Animator>());
+			Set(button, "m_Wheel", wheel);
+		}
+
+		static void SetUpSocial()
+		{
+			// The news and banner icons, one per log type after the revenge types are folded in (0-3:
+			// steal, try, damage, destroy; NewItem.Set, BannerManager.Show).
+			var icons = new Sprite[4];
+			for (int i = 0; i < icons.Length; i++)
+			{
+				icons[i] = Resources.Load<Sprite>("newsIcon" + i);
+			}
+			Set(UnityEngine.Object.FindObjectOfType<UI.NewsManager>(), "m_Icons", icons);
+			Set(UnityEngine.Object.FindObjectOfType<BannerManager>(), "m_Icons", icons);
+			// The popup's confirm button has its label as a child (PopupScreen.ShowPopup writes it).
+			var popup = UnityEngine.Object.FindObjectOfType<UI.PopupScreen>();
+			Child(((UnityEngine.UI.Button)Get(popup, "m_ConfirmButton")).gameObject, "label").AddComponent<UnityEngine.UI.Text>();
+		}
+
+		static void SetUpRewards()
+		{
+			// The daily reward's padlocks (DailyRewardManager.m_PadLocks; the count is not in the code:
+			// three), each with its id, collider, shake, lock and gift box.
+			var daily = UnityEngine.Object.FindObjectOfType<GameReferences>().dailyRewardManager;
+			var padlocks = new PadlockHover[3];
+			for (int i = 0; i < padlocks.Length; i++)
+			{
+				GameObject padlock = Child(daily.gameObject, "padlock" + i);
+				padlock.AddComponent<BoxCollider>();
+				padlock.AddComponent<ObjectShake>();
+				padlocks[i] = padlock.AddComponent<PadlockHover>();
+				padlocks[i].padlockId = i;
+				Set(padlocks[i], "m_Lock", Child(padlock, "m_Lock"));
+				Set(padlocks[i], "m_GiftBox", Child(padlock, "m_GiftBox"));
+			}
+			Set(daily, "m_PadLocks", padlocks);
+			// The prize text that FXManager shows over the padlocks: a CoinsAchieved with its text.
+			GameObject prizeText = Scenes.Prefab("DailyRewardTextFX");
+			Set(prizeText.AddComponent<CoinsAchieved>(), "m_ResultText", Child(prizeText, "text").AddComponent<TMPro.TextMeshPro>());
+			Set(UnityEngine.Object.FindObjectOfType<FXManager>(), "m_DailyRewardTextFXPrefab", prizeText);
+			// The video popup's button carries its label (VideoRewardPanel.Init reads it in children).
+			var video = UnityEngine.Object.FindObjectOfType<UI.VideoRewardPanel>();
+			Child(((Component)Get(video, "m_GetVideoButton")).gameObject, "label").AddComponent<UnityEngine.UI.Text>();
+			// The rate popup's five stars (RateAppPanel.m_StarsImages), in its stars container.
+			var rate = UnityEngine.Object.FindObjectOfType<UI.RateAppPanel>();
+			var stars = new UnityEngine.UI.Button[5];
+			for (int i = 0; i < stars.Length; i++)
+			{
+				stars[i] = Child((GameObject)Get(rate, "m_StarsContainer"), "star" + i).AddComponent<UnityEngine.UI.Button>();
+			}
+			Set(rate, "m_StarsImages", stars);
+			// The store's tile images, one per shop product of each kind (PurchaseManager's
+			// s_BestValueOffers: ten shop products).
+			var store = UnityEngine.Object.FindObjectOfType<UI.StoreManager>();
+			Set(store, "m_coinsImages", Sprites("coins", 5));
+			Set(store, "m_spinsImages", Sprites("spins", 5));
+		}
+
+		static void SetUpCollection()
+		{
+			// The collection's rows (InventoryPanel.m_Rows, which Reload walks by item type): one per
+			// town item (Town.c_ItemsInTown), each with one InventoryItem per level (Town.LevelsPerItem)
+			// and the button, price, icon and marks that InventoryItem shows.
+			var panel = UnityEngine.Object.FindObjectOfType<UI.InventoryPanel>();
+			Type rowType = typeof(UI.InventoryPanel).GetNestedType("Row", BindingFlags.NonPublic);
+			var rows = (System.Collections.IList)Get(panel, "m_Rows");
+			for (int r = 0; r < global::Town.Town.c_ItemsInTown; r++)
+			{
+				object row = Activator.CreateInstance(rowType, true);
+				var items = new System.Collections.Generic.List<InventoryItem>();
+				GameObject rowObject = Child(panel.gameObject, "row" + r);
+				for (int e = 0; e < global::Town.Town.LevelsPerItem; e++)
+				{
+					GameObject slot = Child(rowObject, "item" + e);
+					var item = slot.AddComponent<InventoryItem>();
+					Set(item, "m_Button", Child(slot, "m_Button").AddComponent<UnityEngine.UI.Button>());
+					Set(item, "m_Icon", Child(slot, "m_Icon").AddComponent<UnityEngine.UI.Image>());
+					Set(item, "m_PriceM", Child(slot, "m_PriceM").AddComponent<TMPro.TextMeshProUGUI>());
+					Set(item, "m_BuyM", Child(slot, "m_BuyM").AddComponent<TMPro.TextMeshProUGUI>());
+					Set(item, "m_PriceSold", Child(slot, "m_PriceSold").AddComponent<UnityEngine.UI.Image>());
+					Set(item, "m_Repair", Child(slot, "m_Repair").AddComponent<UnityEngine.UI.Image>());
+					Set(item, "m_NormalFontMaterial", Resources.Load<Material>("m_NormalFontMaterial"));
+					Set(item, "m_OutlineFontMaterial", Resources.Load<Material>("m_OutlineFontMaterial"));
+					items.Add(item);
+				}
+				Set(row, "m_Items", items);
+				rows.Add(row);
+			}
+			// The pick-up that FXManager.ThrowPickup throws after a buy is a prefab (not a live
+			// pick-up in the scene) carrying the Rigidbody and BoxCollider that CatPickup reads.
+			var fx = UnityEngine.Object.FindObjectOfType<FXManager>();
+			UnityEngine.Object.DestroyImmediate(((Component)Get(fx, "m_CatPickup")).gameObject);
+			GameObject pickup = Scenes.Prefab("CatPickup");
+			pickup.AddComponent<Rigidbody>();
+			pickup.AddComponent<BoxCollider>();
+			Set(fx, "m_CatPickup", pickup.AddComponent<CatPickup>());
+		}
+
+		static Sprite[] Sprites(string name, int count)
+		{
+			var sprites = new Sprite[count];
+			for (int i = 0; i < count; i++)
+			{
+				sprites[i] = Resources.Load<Sprite>(name + i);
+			}
+			return sprites;
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			var child = new GameObject(name);
+			child.transform.SetParent(parent.transform, false);
+			return child;
 		}
 
 		static void Carry()

@@ -113,6 +113,7 @@ namespace Host
 					case "type": Type(rest); break;
 					case "toggle": Toggle(rest); break;
 					case "press": Gui.Press(rest); break;
+					case "key": Keys.Release((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
 					case "wait": return float.Parse(rest, CultureInfo.InvariantCulture);
 					case "show": Show(rest); break;
 					case "quit": Application.Quit(); break;

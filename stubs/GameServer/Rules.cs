@@ -12,7 +12,8 @@
 // - Login (/access/login, /access/loginNoFb): by socialId when one is given, else by id; unknown
 //   ones make a new player (the given id kept, else a new GUID id; a new token; level 1, 10000
 //   coins, full energy, tutorialStep 0). Answers serverTime (ms), prices, stealMain (the richest
-//   other player) and, while an attack (state 1) or steal (state 2) is pending, its targets.
+//   other player), active = true (the rate prompt is on: Client.sneakyRate) and, while an attack
+//   (state 1) or steal (state 2) is pending, its targets.
 // - Spin: refused 403 while an attack/steal is pending, 405 without energy; costs one energy and
 //   picks one of the wheel's 16 slots with System.Random(1508) (Wheel.cs's slot of each result,
 //   SpinnerResult.ResultType's numbers): 0-5 coins 1000/5000/10000/25000/50000/100000, 6 attack
@@ -37,8 +38,9 @@
 //   result 0-10: coins 10000 ... 5000000, 9 a shield, 10 a ticket. Rate +200000 coins, video +1
 //   energy (Constants.RateAwardAmount, VideoRewardAmount).
 // - Name, e-mail, avatar, social id (setFb) are stored; invites, devices, metric events, campaigns,
-//   loads and validation attempts are kept in lists; rankings list stored players by xp (or the
-//   friends asked for); /payment/validate never credits: it answers 402.
+//   loads and validation attempts are kept in lists; rankings list stored players and generated
+//   rivals by xp, generating rivals until there are 5 besides the player (or only the stored
+//   players among the friends asked for); /payment/validate never credits: it answers 402.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -54,6 +56,7 @@ namespace GameServer
 		const long c_EnergyTimeFrame = 3600000;
 		const int c_EnergyPerTimeFrame = 5;
 		const int c_MaxShields = 3;
+		const int c_RankedRivals = 5;
 		static readonly int[] s_SlotResults = { 4, 1, 6, 0, 5, 3, 9, 2, 4, 1, 8, 0, 5, 3, 7, 2 };
 		static readonly int[] s_SpinCoins = { 1000, 5000, 10000, 25000, 50000, 100000 };
 		static readonly int[] s_RewardCoins = { 10000, 25000, 50000, 100000, 250000, 500000, 750000, 1000000, 5000000 };
@@ -139,11 +142,18 @@ namespace GameServer
 					p.targets = (p.targets ?? new List<User>()).Select(t => Find(t.id) ?? BySocialId(t.socialId)).Where(t => t != null).ToList();
 					break;
 				case RankingPayload p:
-					var ranked = m_Players.Values.AsEnumerable();
+					IEnumerable<User> ranked;
 					if (p.targets != null && p.targets.Count > 0)
 					{
 						var ids = new HashSet<string>(p.targets.Select(t => t.socialId));
-						ranked = ranked.Where(x => x.id != u.id && !string.IsNullOrEmpty(x.socialId) && ids.Contains(x.socialId));
+						ranked = m_Players.Values.Where(x => x.id != u.id && !string.IsNullOrEmpty(x.socialId) && ids.Contains(x.socialId));
+					}
+					else
+					{
+						// The global board: stored players and generated rivals, at least c_RankedRivals besides the player.
+						while (m_Players.Count - 1 + m_Generated.Count < c_RankedRivals)
+							Generate(u.level);
+						ranked = m_Players.Values.Concat(m_Generated.Values);
 					}
 					p.ranking = ranked.OrderByDescending(x => x.xp).Take(25).ToList();
 					break;
@@ -183,6 +193,7 @@ namespace GameServer
 			p.serverTime = Now();
 			p.prices = PricesFor(u.level);
 			p.stealMain = FatCat(u);
+			p.active = true;
 			p.targets = u.state != 0 && m_Targets.ContainsKey(u.id) ? m_Targets[u.id] : null;
 			return p;
 		}

@@ -70,7 +70,11 @@ namespace GameServer
 
 		public static void Main(string[] args)
 		{
-			var server = new Server(args.Length > 0 ? int.Parse(args[0]) : 1508);
+			int port;
+			var server = new Server(args.Length > 0 && int.TryParse(args[0], out port) ? port : 1508);
+			// The switches from the command line: `maintenance`, `invalid-version`.
+			server.maintenance = Array.IndexOf(args, "maintenance") >= 0;
+			server.forceInvalidVersion = Array.IndexOf(args, "invalid-version") >= 0;
 			server.Start();
 			Console.WriteLine("Game-server stand-in on http://localhost:" + server.port + "/ (Enter stops)");
 			// Without a console (input closed) it runs until killed.

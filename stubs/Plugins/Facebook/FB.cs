@@ -38,6 +38,7 @@ namespace Facebook.Unity
 	public static class FB
 	{
 		const string c_UserVariable = "FB_STANDIN_USER";
+		const string c_AppLinkVariable = "FB_STANDIN_APPLINK";
 
 		static bool s_IsInitialized;
 
@@ -125,10 +126,12 @@ namespace Facebook.Unity
 				callback(new Result(new Dictionary<string, object> { { "id", userId + "_" + Guid.NewGuid().ToString("N") } }));
 		}
 
+		// The link the app was opened with comes from FB_STANDIN_APPLINK (empty: none).
 		public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback)
 		{
-			Result result = new Result(new Dictionary<string, object> { { "url", string.Empty } });
-			result.Url = string.Empty;
+			string url = Environment.GetEnvironmentVariable(c_AppLinkVariable) ?? string.Empty;
+			Result result = new Result(new Dictionary<string, object> { { "url", url } });
+			result.Url = url;
 			callback(result);
 		}
 

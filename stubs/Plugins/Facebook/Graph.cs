@@ -1,5 +1,7 @@
 // Stand-in for the Facebook Graph API behind FB.API: answers the signed-in stand-in account's own
-// fields ("/me?fields=..."), an empty friends list ("/me/friends"), and an error for anything else.
+// fields ("/me?fields=..."), its friends ("/me/friends": the ids in FB_STANDIN_FRIENDS, comma-separated;
+// none when empty), and an error for anything else.
+using System;
 using System.Collections.Generic;
 
 namespace Facebook.Unity
@@ -17,7 +19,7 @@ namespace Facebook.Unity
 			string parameters = queryStart >= 0 ? query.Substring(queryStart + 1) : string.Empty;
 
 			if (path == "/me/friends" || path == "/" + token.UserId + "/friends")
-				return new Result(new Dictionary<string, object> { { "data", new List<object>() } });
+				return new Result(new Dictionary<string, object> { { "data", Friends() } });
 
 			if (path == "/me" || path == "/" + token.UserId)
 				return new Result(Account(token, parameters));
@@ -46,7 +48,22 @@ namespace Facebook.Unity
 			return values;
 		}
 
-		// The stand-in account: no picture, no location, paying in US dollars, no friends.
+		// The stand-in account's friends, each with its id, name and (blank) picture.
+		static List<object> Friends()
+		{
+			List<object> friends = new List<object>();
+			string ids = Environment.GetEnvironmentVariable("FB_STANDIN_FRIENDS") ?? string.Empty;
+			foreach (string id in ids.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+				friends.Add(new Dictionary<string, object> { { "id", id }, { "name", "Friend " + id }, { "picture", Picture() } });
+			return friends;
+		}
+
+		static Dictionary<string, object> Picture()
+		{
+			return new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", string.Empty }, { "is_silhouette", true } } } };
+		}
+
+		// The stand-in account: no picture, no location, paying in US dollars; friends as above.
 		static object Field(AccessToken token, string name)
 		{
 			switch (name)
@@ -58,14 +75,14 @@ namespace Facebook.Unity
 				case "email":
 					return token.Permissions.Contains("email") ? token.UserId + "@example.com" : null;
 				case "picture":
-					return new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", string.Empty }, { "is_silhouette", true } } } };
+					return Picture();
 				case "permissions":
 					List<object> permissions = new List<object>();
 					foreach (string permission in token.Permissions)
 						permissions.Add(new Dictionary<string, object> { { "permission", permission }, { "status", "granted" } });
 					return new Dictionary<string, object> { { "data", permissions } };
 				case "invitable_friends":
-					return new Dictionary<string, object> { { "data", new List<object>() } };
+					return new Dictionary<string, object> { { "data", Friends() } };
 				case "currency":
 					return new Dictionary<string, object> { { "user_currency", "USD" }, { "usd_exchange", 1.0 } };
 				default:

@@ -1,5 +1,5 @@
 // Stand-in for the TransitionKit scene-transition plug-in (namespace TKit): a transition loads its
-// nextScene and ends; nothing is drawn.
+// nextScene unless that scene is loaded already (the game fades within its own scene) and ends.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -40,8 +40,9 @@ namespace TKit
 
 		public void transitionWithDelegate(TransitionKitDelegate transitionKitDelegate)
 		{
-			if (transitionKitDelegate.nextScene >= 0)
-				SceneManager.LoadScene(transitionKitDelegate.nextScene);
+			int next = transitionKitDelegate.nextScene;
+			if (next >= 0 && !SceneManager.GetSceneByBuildIndex(next).isLoaded)
+				SceneManager.LoadScene(next);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the VoxelBusters notification service: scheduled local notifications are kept in a
-// list with generated ids; remote registration raises its event with a generated token.
+// list with generated ids; remote registration raises its event a frame later with a generated token.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -50,6 +51,8 @@ namespace VoxelBusters.NativePlugins
 
 		public readonly List<CrossPlatformNotification> scheduledNotifications = new List<CrossPlatformNotification>();
 		public string remoteNotificationToken;
+		// Set only by a test: the error that remote registration reports instead of a token.
+		public string remoteRegistrationError;
 
 		NotificationType m_EnabledTypes = NotificationType.None;
 
@@ -86,11 +89,19 @@ namespace VoxelBusters.NativePlugins
 		{
 		}
 
+		// The device answers on a later frame, as the operating system does.
 		public virtual void RegisterForRemoteNotifications()
 		{
-			remoteNotificationToken = Guid.NewGuid().ToString("N");
+			StartCoroutine(FinishRemoteRegistration());
+		}
+
+		IEnumerator FinishRemoteRegistration()
+		{
+			yield return null;
+			string error = remoteRegistrationError;
+			remoteNotificationToken = error == null ? Guid.NewGuid().ToString("N") : null;
 			if (DidFinishRegisterForRemoteNotificationEvent != null)
-				DidFinishRegisterForRemoteNotificationEvent(remoteNotificationToken, null);
+				DidFinishRegisterForRemoteNotificationEvent(remoteNotificationToken, error);
 		}
 
 		public virtual void UnregisterForRemoteNotifications()

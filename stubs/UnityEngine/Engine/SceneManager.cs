@@ -13,7 +13,7 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public int buildIndex { get; internal set; }
-		public bool isLoaded { get { return buildIndex >= 0; } }
+		public bool isLoaded { get { return SceneBuilder.s_Loaded.Contains(buildIndex); } }
 		public string name { get { return "Scene" + buildIndex; } }
 	}
 
@@ -33,5 +33,7 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static Scene GetActiveScene() { return new Scene { buildIndex = World.activeScene }; }
+
+		public static Scene GetSceneByBuildIndex(int buildIndex) { return new Scene { buildIndex = buildIndex }; }
 	}
 }

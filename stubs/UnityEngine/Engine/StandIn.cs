@@ -149,6 +149,13 @@ namespace UnityEngine.StandIn
 		{
 			SceneBuilder.s_Scenes[buildIndex] = new KeyValuePair<Type[], Action>(roots, setup);
 		}
+
+		// A prefab the start builds: an asset outside the running world (children parented to it
+		// become assets too); Instantiate gives live clones.
+		public static GameObject Prefab(string name)
+		{
+			return new GameObject(name, true);
+		}
 	}
 
 	// The scene stand-in (DESIGN.md, "The scene stand-in").
@@ -156,12 +163,14 @@ namespace UnityEngine.StandIn
 	{
 		internal static readonly Dictionary<int, KeyValuePair<Type[], Action>> s_Scenes = new Dictionary<int, KeyValuePair<Type[], Action>>();
 		static readonly List<(int index, bool additive, AsyncOperation op)> s_Pending = new List<(int, bool, AsyncOperation)>();
+		internal static readonly HashSet<int> s_Loaded = new HashSet<int>();
 		static bool s_RanInitializers;
 		static bool s_Loading;
 
 		internal static void Clear()
 		{
 			s_Scenes.Clear();
+			s_Loaded.Clear();
 			s_Pending.Clear();
 			s_RanInitializers = false;
 			s_Loading = false;
@@ -211,9 +220,11 @@ namespace UnityEngine.StandIn
 					if (!root.m_DontDestroy)
 						World.DestroyNow(root);
 				World.activeScene = index;
+				s_Loaded.Clear();
 			}
 			else if (World.activeScene < 0)
 				World.activeScene = index;
+			s_Loaded.Add(index);
 			List<GameObject> created = new List<GameObject>();
 			World.suspend++;
 			try

@@ -35,6 +35,8 @@ namespace Host
 			typeof(CameraController),
 			typeof(OnboardingManager),
 			typeof(Town.TownManager),
+			// Asks the world tiles to stop each frame while they move (nothing references it).
+			typeof(WorldTiles.WorldCollider),
 			typeof(Manager.EnergyManager),
 			typeof(Manager.AttackManager),
 			typeof(Manager.StealManager),
@@ -61,6 +63,14 @@ namespace Host
 			typeof(EventSystem),
 			typeof(RefreshGameManager),
 			typeof(WorldResources.ResourcesManager),
+			// The world's ambient scripts, which nothing references (the sky, clouds, sprites turned
+			// to the camera, an animated texture), and the debug panels (CheatScreen, DebugInterface).
+			typeof(DayNightCycleController),
+			typeof(CloudSystem),
+			typeof(LookAtCamera),
+			typeof(TextureSwapAnimator),
+			typeof(UI.CheatScreen),
+			typeof(DebugInterface),
 		};
 
 		/// <summary>
@@ -85,14 +95,26 @@ namespace Host
 			new object[] { typeof(GeneralPadlockHover), null, typeof(BoxCollider) },
 			new object[] { typeof(SafeBoxHover), null, typeof(BoxCollider) },
 			new object[] { typeof(SafeBoxHover), null, typeof(ObjectShake) },
+			// The attack HUD's revenge and friends buttons show their selection on their Image.
+			new object[] { typeof(UI.AttackPanel), "m_RevengeButton", typeof(UnityEngine.UI.Image) },
+			new object[] { typeof(UI.AttackPanel), "m_FriendsButton", typeof(UnityEngine.UI.Image) },
+			// The town info popup opens and closes through the Animator its Awake reads.
+			new object[] { typeof(TownInfo), null, typeof(Animator) },
+			// The main camera (Camera.main: FXManager, UIManager.GetCatPos, WorldTilesManager's stops)
+			// on the object that CameraController moves along its paths.
+			new object[] { typeof(CameraController), null, typeof(Camera) },
 			// The energy label that UserInfoScreen.UpdateEnergy writes into (a Text or a TMP text).
 			new object[] { typeof(UI.UserInfoScreen), "m_UserEnergyText", typeof(UnityEngine.UI.Text) },
+			// The name popup opens and closes through the Animator its Awake reads; the animated
+			// texture is on the renderer TextureSwapAnimator.Start reads.
+			new object[] { typeof(NameScreen), null, typeof(Animator) },
+			new object[] { typeof(TextureSwapAnimator), null, typeof(MeshRenderer) },
 		};
 
 		public static void Register()
 		{
-			Scenes.Register(0, splash, () => { Carry(); SetUpSplash(); SetUpTown(); SetUpCamera(); SetUpWheel(); SetUpSocial(); SetUpRewards(); SetUpCollection(); SetUpRaids(); });
-			Scenes.Register(1, game, Carry);
+			Scenes.Register(0, splash, () => { Carry(); SetUpSplash(); SetUpTown(); SetUpCamera(); SetUpWheel(); SetUpSocial(); SetUpRewards(); SetUpCollection(); SetUpRaids(); SetUpProfile(); });
+			Scenes.Register(1, game, () => { Carry(); SetUpAmbient(); });
 		}
 
 		static void SetUpSplash()
@@ -167,6 +189,9 @@ namespace Host
 				town.m_UserTreasure = Child(owner, "m_UserTreasure").AddComponent<TMPro.TextMeshPro>();
 			}
 			Set(UnityEngine.Object.FindObjectOfType<global::Town.TownManager>(), "m_StealTownPrefab", steal);
+			// The popup is closed until one is shown (PopupController.hasOpenPopups reads its object;
+			// with it open the attack HUD hides the raid markers).
+			UnityEngine.Object.FindObjectOfType<UI.PopupScreen>().gameObject.SetActive(false);
 		}
 
 		static void SetUpCamera()
@@ -196,7 +221,8 @@ namespace Host
 			Set(wheel, "m_Forward", Vector3.up);
 			Set(wheel, "m_SpinForce", 20f);
 			Set(wheel, "m_SpinTime", 1f);
-			// The settling ease: half a turn in two seconds, so the wheel stops on the searched slot.
+			// The settling eases (one picked at random per spin, not one per slot): half a turn in two
+			// seconds; the stop search sets off that much early, so the wheel rests on the result's slot.
 			Set(wheel, "m_Results", new[] { new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(2f, 180f)) });
 			// The spin button (GameReferences.spinnerButton) carries the SpinnerButtonController of this wheel.
 			var button = references.spinnerButton.gameObject.AddComponent<Spinner.SpinnerButtonController>();
@@ -215,8 +241,12 @@ namespace Host
 			}
 			Set(UnityEngine.Object.FindObjectOfType<UI.NewsManager>(), "m_Icons", icons);
 			Set(UnityEngine.Object.FindObjectOfType<BannerManager>(), "m_Icons", icons);
+			// The leaderboard's two lists (LayoutGroup is abstract: the scene holds a concrete one).
+			var leaderboard = UnityEngine.Object.FindObjectOfType<UI.LeaderboardManager>();
+			Set(leaderboard, "m_Grid", Child(leaderboard.gameObject, "m_Grid").AddComponent<UnityEngine.UI.VerticalLayoutGroup>());
+			Set(leaderboard, "m_FriendGrid", Child(leaderboard.gameObject, "m_FriendGrid").AddComponent<UnityEngine.UI.VerticalLayoutGroup>());
 			// The popup's confirm button has its label as a child (PopupScreen.ShowPopup writes it).
-			var popup = UnityEngine.Object.FindObjectOfType<UI.PopupScreen>();
+			var popup = Get(Get(UnityEngine.Object.FindObjectOfType<UI.UIManager>(), "m_PopupController"), "m_PopupScreenType1");
 			Child(((UnityEngine.UI.Button)Get(popup, "m_ConfirmButton")).gameObject, "label").AddComponent<UnityEngine.UI.Text>();
 		}
 
@@ -255,6 +285,9 @@ namespace Host
 			// The store's tile images, one per shop product of each kind (PurchaseManager's
 			// s_BestValueOffers: ten shop products).
 			var store = UnityEngine.Object.FindObjectOfType<UI.StoreManager>();
+			// Its two grids of tiles (the field's type, LayoutGroup, is abstract).
+			Set(store, "m_CoinsGrid", Child(store.gameObject, "m_CoinsGrid").AddComponent<UnityEngine.UI.GridLayoutGroup>());
+			Set(store, "m_SpinsGrid", Child(store.gameObject, "m_SpinsGrid").AddComponent<UnityEngine.UI.GridLayoutGroup>());
 			Set(store, "m_coinsImages", Sprites("coins", 5));
 			Set(store, "m_spinsImages", Sprites("spins", 5));
 		}
@@ -297,6 +330,37 @@ namespace Host
 			pickup.AddComponent<Rigidbody>();
 			pickup.AddComponent<BoxCollider>();
 			Set(fx, "m_CatPickup", pickup.AddComponent<CatPickup>());
+		}
+
+		static void SetUpProfile()
+		{
+			// The avatars to pick from (GameManager.avatarList; the count is not in the code: six) and
+			// the profile's three shield icons (ProfileManager.Open shows one per shield, up to three).
+			UnityEngine.Object.FindObjectOfType<GameManager>().avatarList.avatars.AddRange(Sprites("avatar", 6));
+			var profile = UnityEngine.Object.FindObjectOfType<ProfileManager>();
+			var shields = new UnityEngine.UI.Image[3];
+			for (int i = 0; i < shields.Length; i++)
+			{
+				shields[i] = Child(profile.gameObject, "shield" + i).AddComponent<UnityEngine.UI.Image>();
+			}
+			Set(profile, "m_Shields", shields);
+		}
+
+		static void SetUpAmbient()
+		{
+			// The day cycle's length, hours per day and dawn offset as its Reset sets them when it is
+			// added in the editor (a length of 0 would turn the cycle time into NaN).
+			var sky = UnityEngine.Object.FindObjectOfType<DayNightCycleController>();
+			sky.dayCycleLength = 405f;
+			sky.hoursPerDay = 24f;
+			sky.dawnTimeOffset = 3f;
+			// The animated texture's frames (none would leave TextureSwapAnimator idle).
+			var frames = new Texture2D[4];
+			for (int i = 0; i < frames.Length; i++)
+			{
+				frames[i] = Resources.Load<Texture2D>("frame" + i);
+			}
+			UnityEngine.Object.FindObjectOfType<TextureSwapAnimator>().texturesToShow = frames;
 		}
 
 		static Sprite[] Sprites(string name, int count)

@@ -122,7 +122,9 @@ namespace Host
 			}
 			catch (Exception e)
 			{
-				Console.WriteLine(parts[0] + ": " + e.Message);
+				// A called method's own exception (and where it came from), not the reflection wrapper's.
+				Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+				Console.WriteLine(parts[0] + ": " + string.Join(" ", inner.ToString().Split('\n').Take(2)).Replace("\r", ""));
 			}
 			return 0;
 		}

@@ -336,6 +336,7 @@ public class CameraController : Singleton<CameraController>
                     GameReferences.instance.dailyRewardManager.GoBackFromPadLocks();
                 }else
                 {
+                    UIManager.instance.CurrentScreen = UIManager.Screen.Wheel;
                     ReturnToWheelFromDailyReward();
                 }
 

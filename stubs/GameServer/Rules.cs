@@ -18,9 +18,10 @@
 //   picks one of the wheel's 16 slots with System.Random(1508) (Wheel.cs's slot of each result,
 //   SpinnerResult.ResultType's numbers): 0-5 coins 1000/5000/10000/25000/50000/100000, 6 attack
 //   (state 1, one target), 7 steal (state 2, three targets, richest first, their `coins` being the
-//   loot: a tenth of the target's coins), 8 one shield (at most 3), 9 five energy. Tutorial steps
-//   0-5 land on coin slots only.
-// - Targets are other stored players, topped up with generated rivals (kept in `generated`).
+//   loot: a tenth of the target's coins), 8 one shield (at most 3), 9 five energy. Tutorial spins
+//   land on coin slots only (no raid before the tutorial's end).
+// - Targets are other stored players (for an attack, only those with an item to hit: a level other
+//   than 0 or 100, as the client marks them), topped up with generated rivals (kept in `generated`).
 //   Attack (the spun target), revenge and target (a named player) need state 1: shields>0 spend a
 //   shield and fail (+100000 coins, Constants.AttackFailAmount); else the item is hit (level L>0 ->
 //   -L damaged, damaged -> 100 destroyed) for +300000 coins (AttackSuccess, bonusZone 0). The
@@ -210,13 +211,13 @@ namespace GameServer
 			{
 				result = s_SlotResults[m_Random.Next(s_SlotResults.Length)];
 			}
-			while (!u.isTutorialFinished && u.tutorialStep < 6 && result > 5);
+			while (!u.isTutorialFinished && result > 5);
 			p.result = result;
 			switch (result)
 			{
 				case 6:
 					u.state = 1;
-					p.targets = m_Targets[u.id] = Opponents(u, 1).ToList();
+					p.targets = m_Targets[u.id] = Opponents(u, 1, true).ToList();
 					break;
 				case 7:
 					u.state = 2;
@@ -419,9 +420,10 @@ namespace GameServer
 			return string.IsNullOrEmpty(socialId) ? null : m_Players.Values.FirstOrDefault(x => x.socialId == socialId);
 		}
 
-		IEnumerable<User> Opponents(User u, int count)
+		IEnumerable<User> Opponents(User u, int count, bool attack = false)
 		{
-			var pool = m_Players.Values.Where(x => x.id != u.id).Concat(m_Generated.Values).ToList();
+			var pool = m_Players.Values.Where(x => x.id != u.id).Concat(m_Generated.Values)
+				.Where(x => !attack || Enumerable.Range(0, 5).Any(i => GetItem(x, i) != 0 && GetItem(x, i) != 100)).ToList();
 			while (pool.Count < count)
 				pool.Add(Generate(u.level));
 			return pool.OrderBy(x => m_Random.Next()).Take(count);

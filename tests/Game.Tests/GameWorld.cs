@@ -35,6 +35,8 @@ namespace Game.Tests
 			server.maintenance = false;
 			server.forceInvalidVersion = false;
 			Engine.Reset();
+			// The game's static that a new process starts with: a previous world may end mid-path.
+			CamPathController.running = false;
 			dataDir = dir ?? Directory.CreateTempSubdirectory("game-").FullName;
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 			Host.GameScenes.Register();

@@ -1,47 +1,158 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Messages;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests
 {
-	// Issue 9's jobs: attack, revenge or attack a friend, steal, resume an interrupted raid.
+	// Issue 9's jobs: attack, revenge, steal, resume an interrupted raid.
 	public class RaidTests
 	{
-		[Fact]
-		public void Explore()
+		const BindingFlags c_Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		// A new player whose stored state has finished the tutorial (so spins reach every slot), with
+		// the energy for them (as the server's energy cheat sets it).
+		static User Raider()
 		{
-			var log = new StreamWriter("/tmp/h2_explore.log") { AutoFlush = true };
-			Console.SetOut(log);
-			Console.SetError(log);
 			var user = GameWorld.NewPlayer();
-			var stored = GameWorld.server.players[user.id];
-			stored.isTutorialFinished = true;
-			stored.tutorialStep = 9;
-			Console.WriteLine("==== relogged " + GameManager.instance.localUser.isTutorialFinished);
+			GameWorld.server.players[user.id].isTutorialFinished = true;
+			GameWorld.server.players[user.id].energy = 500;
+			return user;
+		}
+
+		// Spins through the client until the server answers the given result (on the given target);
+		// its raid stays pending.
+		static SpinPayload SpinUntil(int result, System.Func<User, bool> target = null)
+		{
 			SpinPayload spin = null;
-			for (int i = 0; i < 40 && (spin == null || spin.result != 6); i++)
+			while (spin == null || spin.result != result || (target != null && !target(spin.targets[0])))
 			{
-				spin = null;
-				SpinPayload got = null;
+				// Another raid is left undone: the stored state goes back to none, as a raid's end sets it.
+				GameWorld.server.players[GameManager.instance.localUser.id].state = 0;
 				bool done = false;
-				GameManager.instance.StartCoroutine(Network.Client.instance.Spin(user.id, (q, r) => { got = r; done = true; }, "test"));
+				GameManager.instance.StartCoroutine(Network.Client.instance.Spin(GameManager.instance.localUser.id, (q, r) => { spin = r; done = true; }, "test"));
 				GameWorld.Require(() => done, 10);
-				spin = got;
-				Console.WriteLine("==== spin " + spin.result);
+				Assert.NotNull(spin);
 			}
-			typeof(GameManager).GetMethod("OnSpinResultAnimationEnded", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(GameManager.instance, new object[] { spin });
-			Engine.RunFor(10);
-			Console.WriteLine("==== camera " + CameraController.instance.currentState + " screen " + UI.UIManager.instance.CurrentScreen);
-			var marker = UnityEngine.Object.FindObjectsOfType<HoverChangeScale>().First();
-			Console.WriteLine("==== marker " + marker.name + " " + marker.itemType + " parent " + marker.transform.parent.name + "/" + marker.transform.parent.parent.name);
-			marker.gameObject.SendMessage("OnFingerDown", new FingerDownEvent(), UnityEngine.SendMessageOptions.DontRequireReceiver);
-			Engine.RunFor(8);
-			Console.WriteLine("==== camera " + CameraController.instance.currentState + " screen " + UI.UIManager.instance.CurrentScreen + " coins " + GameManager.instance.localUser.coins + " state " + GameManager.instance.localUser.state);
-			log.Flush();
+			return spin;
+		}
+
+		// What the game does when the spin's result animation has ended.
+		static void ResultAnimationEnded(SpinPayload spin)
+		{
+			typeof(GameManager).GetMethod("OnSpinResultAnimationEnded", c_Any).Invoke(GameManager.instance, new object[] { spin });
+		}
+
+		static T Field<T>(object target, string name)
+		{
+			return (T)target.GetType().GetField(name, c_Any).GetValue(target);
+		}
+
+		// The raid markers of the current attack town.
+		static HoverChangeScale Marker()
+		{
+			var town = Field<Town.Town>(Town.TownManager.instance, "m_AttackTown");
+			return town == null ? null : town.GetComponentsInChildren<HoverChangeScale>().FirstOrDefault(m => m.gameObject.activeInHierarchy);
+		}
+
+		static void Tap(Component target)
+		{
+			target.gameObject.SendMessage("OnFingerDown", new FingerDownEvent(), SendMessageOptions.DontRequireReceiver);
+		}
+
+		static string AttackResult()
+		{
+			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen == UI.UIManager.Screen.AttackResult, 30);
+			return Field<UnityEngine.UI.Text>(Object.FindObjectOfType<UI.AttackPanel>(), "m_AttackResultText").text;
+		}
+
+		[Fact]
+		public void AttackHitsTheSpunTargetAndShowsTheCoinsWon()
+		{
+			var user = Raider();
+			var spin = SpinUntil(6);
+			ResultAnimationEnded(spin);
+			GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack", 20);
+			Tap(Marker());
+
+			string text = AttackResult();
+			var stored = GameWorld.server.players[user.id];
+			Assert.Equal(0, GameManager.instance.localUser.state);
+			Assert.Equal(stored.coins, GameManager.instance.localUser.coins);
+			Assert.Contains(Utils.Formater.ToSignedCurrency(Utils.Constants.AttackSuccess), text);
+			var target = GameWorld.server.generated.Values.Concat(GameWorld.server.players.Values).First(u => u.id == spin.targets[0].id);
+			Assert.Equal(user.id, target.battleLog[0].userId);
+		}
+
+		[Fact]
+		public void RevengeFromTheAttackHudHitsTheAttacker()
+		{
+			// Another player, with a built town, attacked this player first (logged as the server's
+			// attack rule logs it); the spin lands on someone else.
+			var server = GameWorld.server;
+			var rival = server.players[GameWorld.NewPlayer().id];
+			rival.item0 = rival.item1 = 3;
+			var user = Raider();
+			server.players[user.id].battleLog = new System.Collections.Generic.List<BattleLog>
+			{
+				new BattleLog { id = 900, userId = rival.id, userName = rival.Name(), target = user.id, type = 2, canRevenge = true },
+			};
+			var spin = SpinUntil(6, t => t.id != rival.id);
+			ResultAnimationEnded(spin);
+			GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack", 20);
+
+			var panel = Object.FindObjectOfType<UI.AttackPanel>();
+			Field<UnityEngine.UI.Button>(panel, "m_RevengeButton").onClick.Invoke();
+			var row = Object.FindObjectsOfType<UI.AttackListItem>().First(r => r.gameObject.activeInHierarchy && Field<string>(r, "m_AttackerId") == rival.id);
+			Field<UnityEngine.UI.Button>(row, "m_RedButton").onClick.Invoke();
+			// The rival's town is up when the attack HUD names it.
+			GameWorld.Require(() => Field<UnityEngine.UI.Text>(panel, "m_OpponentUserName").text == rival.Name(), 20);
+			Tap(Marker());
+
+			Assert.Contains(rival.Name(), AttackResult());
+			Assert.Equal(user.id, rival.battleLog[0].userId);
+			Assert.Contains(rival.battleLog[0].type, new[] { 4, 5, 6 });
+			Assert.False(GameManager.instance.localUser.battleLog.First(l => l.id == 900).canRevenge);
+		}
+
+		[Fact]
+		public void StealFromTheRichestTakesItsLootAndShowsIt()
+		{
+			var user = Raider();
+			var spin = SpinUntil(7);
+			int before = GameManager.instance.localUser.coins;
+			ResultAnimationEnded(spin);
+			var panel = Object.FindObjectOfType<UI.StealPanel>();
+			// The steal HUD is up when it names the richest target.
+			GameWorld.Require(() => Field<UnityEngine.UI.Text>(panel, "m_LordName").text == spin.targets[0].Name(), 20);
+			// The button whose town holds target 0, the richest.
+			var button = Field<UnityEngine.UI.Button>(panel, "m_Target" + (System.Array.IndexOf(UI.StealPanel.places, 0) + 1));
+			User fatCat = null;
+			UI.UIManager.OnNewFatCatReceived += u => fatCat = u;
+			button.onClick.Invoke();
+
+			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen == UI.UIManager.Screen.StealResult, 30);
+			int stolen = GameManager.instance.localUser.coins - before;
+			Assert.Equal(spin.targets[0].coins, stolen);
+			Assert.Equal(GameWorld.server.players[user.id].coins, GameManager.instance.localUser.coins);
+			Assert.Contains(Utils.Formater.ToSignedCurrency(stolen), Field<UnityEngine.UI.Text>(panel, "m_StealText").text);
+			Assert.NotNull(fatCat);
+		}
+
+		[Fact]
+		public void InterruptedAttackResumesAtLogin()
+		{
+			var user = Raider();
+			var spin = SpinUntil(6);
+			// The game is closed before the spin's animation ends; the player comes back.
+			GameWorld.Start(GameWorld.dataDir);
+			GameWorld.Require(() => GameWorld.LoggedIn() && Marker() != null && CameraController.instance.currentState == "Attack", 30);
+
+			Assert.Equal(1, GameManager.instance.localUser.state);
+			Assert.Equal(spin.targets[0].id, Manager.AttackManager.instance.CurrentOpponent.id);
+			Assert.Equal(UI.UIManager.Screen.Attack, UI.UIManager.instance.CurrentScreen);
 		}
 	}
 }

@@ -1,21 +1,258 @@
 using System;
-using Xunit;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Messages;
+using UI;
 using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
 
 namespace Game.Tests
 {
-	public class SocialTests
+	// Issue 12's jobs: Facebook login and linking, disconnect, refresh after a pause, leaderboards,
+	// visiting a town, inviting friends, news.
+	public class SocialTests : IDisposable
 	{
-		[Fact]
-		public void Debug1()
+		readonly string m_User = Environment.GetEnvironmentVariable("FB_STANDIN_USER");
+		readonly string m_Friends = Environment.GetEnvironmentVariable("FB_STANDIN_FRIENDS");
+
+		public void Dispose()
 		{
-			GameWorld.Start();
-			UnityEngine.StandIn.Engine.RunFor(1);
-			var panel = UnityEngine.Object.FindObjectOfType<UI.InvitePanel>();
-			var f = typeof(UI.InvitePanel).GetField("m_SelectAllButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-			var b = (UnityEngine.UI.Button)f.GetValue(panel);
-			Console.Error.WriteLine("DBG panel=" + (panel != null) + " active=" + panel.gameObject.activeInHierarchy + " button=" + b.name + " img=" + (b.GetComponent<UnityEngine.UI.Image>() != null) + " imgany=" + (b.GetComponent(typeof(UnityEngine.UI.Image)) != null));
-			foreach (var c in b.GetComponents<Component>()) Console.Error.WriteLine("DBG comp " + c.GetType());
+			Environment.SetEnvironmentVariable("FB_STANDIN_USER", m_User);
+			Environment.SetEnvironmentVariable("FB_STANDIN_FRIENDS", m_Friends);
+			global::Facebook.Unity.FB.LogOut();
+		}
+
+		static string SignIn(string friends = null)
+		{
+			string id = "fb" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Environment.SetEnvironmentVariable("FB_STANDIN_USER", id);
+			Environment.SetEnvironmentVariable("FB_STANDIN_FRIENDS", friends);
+			// The stand-in's session outlives a world, as a device's does: another account signs out first.
+			global::Facebook.Unity.FB.LogOut();
+			return id;
+		}
+
+		// A fresh world run until the new-game screen opens.
+		static void NewGameScreen(string dir = null)
+		{
+			bool opened = false;
+			Action<LoginPayload> onEnded = payload => opened |= payload == null;
+			Loader.OnLoadingEnded += onEnded;
+			try
+			{
+				GameWorld.Start(dir);
+				GameWorld.Require(() => opened, 20);
+			}
+			finally
+			{
+				Loader.OnLoadingEnded -= onEnded;
+			}
+		}
+
+		static T Field<T>(object target, string name)
+		{
+			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+		}
+
+		static PopupScreen Popup()
+		{
+			return Field<PopupScreen>(UIManager.instance.PopupController, "m_PopupScreenType1");
+		}
+
+		static User Stored()
+		{
+			return GameWorld.server.players[GameManager.instance.localUser.id];
+		}
+
+		[Fact]
+		public void FacebookLoginLogsInWithTheSocialIdAndKeepsIt()
+		{
+			string fbId = SignIn();
+			NewGameScreen();
+
+			UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
+			GameWorld.Require(GameWorld.LoggedIn, 30);
+
+			Assert.Equal(fbId, GameManager.instance.localUser.socialId);
+			Assert.True(Stored().isSocialUser);
+			Assert.Equal(fbId, Utils.PreferenceManager.instance.data.socialId);
+		}
+
+		[Fact]
+		public void CancelledFacebookLoginShowsTheRetryPopup()
+		{
+			Environment.SetEnvironmentVariable("FB_STANDIN_USER", "");
+			NewGameScreen();
+			int players = GameWorld.server.players.Count;
+
+			UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
+			GameWorld.Require(() => Popup().gameObject.activeInHierarchy && Field<Text>(Popup(), "m_PopupTitle").text == Language.Get("POPUP_FB_CONNECT_ERROR_TITLE"), 5);
+			Assert.False(UIManager.instance.newGameScreen.gameObject.activeSelf);
+
+			// Try again: the login choice runs anew and the new-game screen is back.
+			Field<Button>(Popup(), "m_ConfirmButton").onClick.Invoke();
+			GameWorld.Require(() => UIManager.instance.newGameScreen.gameObject.activeSelf, 5);
+			Assert.Equal(players, GameWorld.server.players.Count);
+		}
+
+		[Fact]
+		public void LinkingAPlayerToFacebookKeepsTheAccountAndSavesTheSocialId()
+		{
+			var user = GameWorld.NewPlayer();
+			string fbId = SignIn();
+
+			GameManager.instance.ConnectToFB();
+			GameWorld.Require(() => Utils.PreferenceManager.instance.data.socialId == fbId && GameWorld.LoggedIn(), 30);
+
+			Assert.Equal(user.id, GameManager.instance.localUser.id);
+			Assert.Equal(fbId, GameWorld.server.players[user.id].socialId);
+			Assert.Equal(user.id, Utils.PreferenceManager.instance.data.lastId);
+		}
+
+		[Fact]
+		public void DisconnectingOffersToContinueAsTheLastName()
+		{
+			GameWorld.NewPlayer();
+			string fbId = SignIn();
+			GameManager.instance.ConnectToFB();
+			GameWorld.Require(() => Utils.PreferenceManager.instance.data.socialId == fbId && GameWorld.LoggedIn(), 30);
+
+			SettingsManager.instance.FacebookDisconnectClicked();
+			Field<Button>(Popup(), "m_ConfirmButton").onClick.Invoke();
+			GameWorld.Require(() => UIManager.instance.newGameScreen.gameObject.activeSelf, 5);
+
+			Assert.False(Utils.FacebookHelper.IsLoggedIn);
+			var label = Field<Text>(UIManager.instance.newGameScreen, "m_OldUserNameText");
+			Assert.True(label.gameObject.activeSelf);
+			Assert.Equal(string.Format(Language.Get("NEW_GAME_CONTINUE_AS_TEXT"), Utils.PreferenceManager.instance.data.lastName), label.text);
+		}
+
+		[Fact]
+		public void RegainingFocusAfterThirtyMinutesLogsInAgain()
+		{
+			GameWorld.NewPlayer();
+			// The server's copy changed while the game was paused for 31 minutes.
+			Stored().coins = 777777;
+			string paused = DateTime.UtcNow.AddMinutes(-31).ToString("ddd MMM dd yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " GMT+0000 (UTC)";
+			GameManager.instance.localUser.lastActivity = paused;
+
+			Engine.SendFocus(true);
+			GameWorld.Require(() => GameManager.instance.localUser.coins == 777777, 10);
+
+			Assert.NotEqual(paused, GameManager.instance.localUser.lastActivity);
+		}
+
+		[Fact]
+		public void LeaderboardListsThePlayerAmongTheRivalsByXp()
+		{
+			GameWorld.NewPlayer();
+			// The player has bought more than anyone else (one xp per buy).
+			int xp = GameWorld.server.players.Values.Max(p => p.xp) + 1;
+			Stored().xp = xp;
+
+			LeaderboardManager.instance.Open();
+			GameWorld.Require(() => LeaderboardManager.instance.grid.GetComponentsInChildren<LeaderboardItem>().Length > 1, 10);
+
+			var rows = LeaderboardManager.instance.grid.GetComponentsInChildren<LeaderboardItem>();
+			Assert.Equal(Math.Min(LeaderboardManager.c_MaxNumberOfItems, GameWorld.server.players.Count + GameWorld.server.generated.Count), rows.Length);
+			Assert.Equal("1", Field<TMPro.TextMeshProUGUI>(rows[0], "m_Rank").text);
+			Assert.Equal(Utils.Formater.ToCurrency(xp), Field<TMPro.TextMeshProUGUI>(rows[0], "m_Points").text);
+			// The player's own row is the one that cannot be visited.
+			Assert.False(rows[0].GetComponent<Button>().interactable);
+			Assert.True(rows.Skip(1).All(r => r.GetComponent<Button>().interactable));
+		}
+
+		[Fact]
+		public void FriendsBoardListsTheFacebookFriendsWhoPlayAndThePlayer()
+		{
+			string friendId = SignIn();
+			NewGameScreen();
+			UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
+			GameWorld.Require(GameWorld.LoggedIn, 30);
+			string friend = GameManager.instance.localUser.id;
+			SignIn(friendId);
+			NewGameScreen();
+			UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
+			GameWorld.Require(GameWorld.LoggedIn, 30);
+
+			LeaderboardManager.instance.Open();
+			GameWorld.Require(() => LeaderboardManager.instance.friendGrid.GetComponentsInChildren<LeaderboardItem>().Length > 0, 10);
+
+			var rows = LeaderboardManager.instance.friendGrid.GetComponentsInChildren<LeaderboardItem>();
+			Assert.Equal(2, rows.Length);
+			Assert.Single(rows, r => r.GetComponent<Button>().interactable);
+			Assert.Equal(3, LeaderboardManager.instance.friendGrid.GetComponentsInChildren<AttackInviteItem>().Length);
+			Assert.NotEqual(friend, GameManager.instance.localUser.id);
+		}
+
+		[Fact]
+		public void VisitingARivalFromTheLeaderboardShowsTheTownAndComesBack()
+		{
+			GameWorld.NewPlayer();
+			LeaderboardManager.instance.Open();
+			GameWorld.Require(() => LeaderboardManager.instance.grid.GetComponentsInChildren<LeaderboardItem>().Length > 1, 10);
+
+			var row = LeaderboardManager.instance.grid.GetComponentsInChildren<LeaderboardItem>().First(r => r.GetComponent<Button>().interactable);
+			string name = Field<Text>(row, "m_UserName").text;
+			row.GetComponent<Button>().onClick.Invoke();
+			GameWorld.Require(() => VisitManager.instance.@return.gameObject.activeSelf, 30);
+
+			Assert.Equal(name, GameManager.instance.userToVisit.name);
+			Assert.Equal(UIManager.Screen.VisitTown, UIManager.instance.CurrentScreen);
+
+			// Back: the world moves home and drops the visited town's tiles.
+			var world = Town.TownManager.instance.WorldManager;
+			int tiles = world.WorldTiles.Count;
+			VisitManager.instance.@return.onClick.Invoke();
+			GameWorld.Require(() => world.WorldTiles.Count < tiles && !world.WorldIsMoving, 30);
+			Assert.Equal(UIManager.Screen.Wheel, UIManager.instance.CurrentScreen);
+			Assert.False(VisitManager.instance.@return.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void InvitingFriendsSendsThemAndKeepsTodaysList()
+		{
+			SignIn("f1,f2");
+			NewGameScreen();
+			UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
+			GameWorld.Require(GameWorld.LoggedIn, 30);
+
+			UIManager.instance.SetActiveInviteFriendsUI(true);
+			var panel = Field<InvitePanel>(UIManager.instance, "m_InviteFriendsPanel");
+			Field<Button>(panel, "m_InviteButton").onClick.Invoke();
+			GameWorld.Require(() => Utils.SocialDataManager.instance.NumberOfFriendsInvitedToday() == 2, 10);
+
+			var invite = GameWorld.server.invites.Last();
+			Assert.Equal(new[] { "f1", "f2" }, invite.targets.Select(t => t.socialId));
+			Assert.True(invite.all);
+			Assert.True(PlayerPrefs.HasKey(GameManager.instance.localUser.id + "friendspreferences"));
+		}
+
+		[Fact]
+		public void NewsFromTheBattleLogOpenOnLoginAndLaterOnesShowTheBanner()
+		{
+			var user = GameWorld.NewPlayer();
+			var stored = GameWorld.server.players[user.id];
+			// A rival stole from the player while away (the server's own steal entry: type 0, result = coins).
+			stored.battleLog = new List<BattleLog> { new BattleLog { id = 9001, type = 0, result = 5000, userId = "rival", userName = "Robber", time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() } };
+
+			GameWorld.Start(GameWorld.dataDir);
+			GameWorld.Require(GameWorld.LoggedIn, 30);
+
+			Assert.True(NewsManager.instance.IsOpened);
+			var item = NewsManager.instance.grid.GetComponentsInChildren<NewItem>()[0];
+			Assert.Equal("Robber", Field<Text>(item, "m_UserName").text);
+			Assert.Contains(9001, BattleLogger.instance.Load(user).ids);
+
+			// A later entry arrives with another reply: only the unread one shows in the banner.
+			stored.battleLog.Insert(0, new BattleLog { id = 9002, type = 2, userId = "rival", userName = "Raider", time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+			LeaderboardManager.instance.Open();
+			GameWorld.Require(() => BattleLogger.instance.Load(user).ids.Contains(9002), 10);
+			Assert.Equal(string.Format(Language.Get("BANNER_TEXT_2"), "Raider"), Field<Text>(BannerManager.instance, "m_Text").text);
 		}
 	}
 }

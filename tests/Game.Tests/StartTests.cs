@@ -49,9 +49,8 @@ namespace Game.Tests
 				server.Stop();
 			try
 			{
-				var popupTitle = GameObject.Find(k_Popup + "m_PopupTitle").GetComponent<Text>();
-				GameWorld.Require(() => popupTitle.text != "", 30);
-				Assert.Equal(Language.Get(title), popupTitle.text);
+				GameWorld.Require(() => GameObject.Find(k_Popup + "m_PopupTitle") != null, 30);
+				Assert.Equal(Language.Get(title), GameObject.Find(k_Popup + "m_PopupTitle").GetComponent<Text>().text);
 			}
 			finally
 			{

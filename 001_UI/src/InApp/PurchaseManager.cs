@@ -294,6 +294,12 @@ namespace InApp
                                 delegate () { BuyProduct(iapData.PlatformId); },
                                 closeCallback);
                         }
+                        else if (type == StoreProductType.tickets)
+                        {
+                            Singleton<UIManager>.instance.OpenKeysPopup(iapData.amount,
+                                Utils.Formater.FormatIAPPrice(iapData.Price) + " " + iapData.Currency,
+                                delegate () { BuyProduct(iapData.PlatformId, buyConfirmCallback); });
+                        }
                         else
                         {
                             Singleton<UIManager>.instance.OpenCoinsPopup(iapData.amount,

@@ -354,6 +354,7 @@ namespace UI
 
             if (CameraController.instance.currentState == "DailyReward")
             {
+                UIManager.instance.CurrentScreen = UIManager.Screen.Wheel;
                 CameraController.instance.ReturnToWheelFromDailyReward();
             }
             else if (CameraController.instance.currentState != "Wheel")

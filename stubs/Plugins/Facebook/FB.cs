@@ -126,13 +126,20 @@ namespace Facebook.Unity
 				callback(new Result(new Dictionary<string, object> { { "id", userId + "_" + Guid.NewGuid().ToString("N") } }));
 		}
 
-		// The link the app was opened with comes from FB_STANDIN_APPLINK (empty: none).
+		// The link the app was opened with comes from FB_STANDIN_APPLINK (empty: none); it is answered
+		// at the end of the frame, as the SDK's native call answers later.
 		public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback)
 		{
 			string url = Environment.GetEnvironmentVariable(c_AppLinkVariable) ?? string.Empty;
-			Result result = new Result(new Dictionary<string, object> { { "url", url } });
-			result.Url = url;
-			callback(result);
+			Action answer = null;
+			answer = () =>
+			{
+				UnityEngine.StandIn.Engine.frameEnded -= answer;
+				Result result = new Result(new Dictionary<string, object> { { "url", url } });
+				result.Url = url;
+				callback(result);
+			};
+			UnityEngine.StandIn.Engine.frameEnded += answer;
 		}
 
 		public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)

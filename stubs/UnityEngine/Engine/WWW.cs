@@ -30,6 +30,7 @@ namespace UnityEngine
 		static readonly List<Task> s_InFlight = new List<Task>();
 
 		readonly Task m_Task;
+		readonly int m_Frame = Time.frameCount;
 		byte[] m_Bytes;
 		string m_Error;
 		readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
@@ -104,7 +105,8 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isDone { get { return m_Task.IsCompleted; } }
+		// As in the engine, a reply is seen on a frame after the one that made the request.
+		public bool isDone { get { return m_Task.IsCompleted && Time.frameCount > m_Frame; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public string error { get { Wait(); return m_Error; } }
 		public byte[] bytes { get { Wait(); return m_Bytes ?? new byte[0]; } }

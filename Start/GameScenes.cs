@@ -135,6 +135,14 @@ namespace Host
 			GameObject prefab = Scenes.Prefab("Town");
 			NewTown(prefab);
 			Set(UnityEngine.Object.FindObjectOfType<global::Town.TownManager>(), "m_TownPrefab", prefab);
+			// Four ground-tile models (WorldTilesManager's stops count 4 + 2 tiles per world; CreateWorldTile textures them).
+			var tiles = new GameObject[4];
+			for (int i = 0; i < tiles.Length; i++)
+			{
+				tiles[i] = Scenes.Prefab("Tile" + i);
+				tiles[i].AddComponent<MeshRenderer>();
+			}
+			Set(UnityEngine.Object.FindObjectOfType<WorldTiles.WorldTilesManager>(), "m_TilesPrefabs", tiles);
 		}
 
 		static global::Town.Town NewTown(GameObject owner)

@@ -62,10 +62,12 @@ namespace Game.Tests
 			target.gameObject.SendMessage("OnFingerDown", new FingerDownEvent(), SendMessageOptions.DontRequireReceiver);
 		}
 
+		// The result HUD (the screen may already be the Facebook pop-up that the tutorial's end opens).
 		static string AttackResult()
 		{
-			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen == UI.UIManager.Screen.AttackResult, 30);
-			return Field<UnityEngine.UI.Text>(Object.FindObjectOfType<UI.AttackPanel>(), "m_AttackResultText").text;
+			var panel = Object.FindObjectOfType<UI.AttackPanel>();
+			GameWorld.Require(() => Field<Animator>(panel, "m_AttackResultAnimator").GetBool("ShowHud"), 30);
+			return Field<UnityEngine.UI.Text>(panel, "m_AttackResultText").text;
 		}
 
 		[Fact]
@@ -75,6 +77,8 @@ namespace Game.Tests
 			var spin = SpinUntil(6);
 			ResultAnimationEnded(spin);
 			GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack", 20);
+			// The attack HUD opens when the world stops at the attack town.
+			GameWorld.Require(() => Field<Animator>(Object.FindObjectOfType<UI.AttackPanel>(), "m_AttackHudAnimator").GetBool("ShowHud"), 20);
 			Tap(Marker());
 
 			string text = AttackResult();
@@ -127,6 +131,8 @@ namespace Game.Tests
 			var panel = Object.FindObjectOfType<UI.StealPanel>();
 			// The steal HUD is up when it names the richest target.
 			GameWorld.Require(() => Field<UnityEngine.UI.Text>(panel, "m_LordName").text == spin.targets[0].Name(), 20);
+			// Its buttons come up when the world stops at the steal towns.
+			GameWorld.Require(() => Field<Animator>(panel, "m_StealHudAnimator").GetBool("ShowHud"), 20);
 			// The button whose town holds target 0, the richest.
 			var button = Field<UnityEngine.UI.Button>(panel, "m_Target" + (System.Array.IndexOf(UI.StealPanel.places, 0) + 1));
 			User fatCat = null;

@@ -55,7 +55,12 @@ namespace Game.Tests
 
 		static T Field<T>(object target, string name)
 		{
-			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+			for (Type type = target.GetType(); ; type = type.BaseType)
+			{
+				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (field != null)
+					return (T)field.GetValue(target);
+			}
 		}
 
 		static PopupScreen Popup()
@@ -143,6 +148,10 @@ namespace Game.Tests
 			Engine.SendFocus(true);
 			GameWorld.Require(() => GameManager.instance.localUser.coins == 777777, 10);
 
+			// The HUD's coins follow the new login.
+			var coins = Field<TMPro.TextMeshProUGUI>(Field<MainMenuPanel>(UIManager.instance, "m_MainMenuScreen"), "m_UserCoinsText");
+			GameWorld.Require(() => coins.text == Utils.Formater.ToCurrency(777777), 10);
+
 			Assert.NotEqual(paused, GameManager.instance.localUser.lastActivity);
 		}
 
@@ -192,7 +201,11 @@ namespace Game.Tests
 		[Fact]
 		public void VisitingARivalFromTheLeaderboardShowsTheTownAndComesBack()
 		{
+			// A player past the tutorial (the owner's panel stays shut during it).
 			GameWorld.NewPlayer();
+			Stored().isTutorialFinished = true;
+			GameWorld.Start(GameWorld.dataDir);
+			GameWorld.Require(GameWorld.LoggedIn, 30);
 			LeaderboardManager.instance.Open();
 			GameWorld.Require(() => LeaderboardManager.instance.grid.GetComponentsInChildren<LeaderboardItem>().Length > 1, 10);
 
@@ -202,6 +215,7 @@ namespace Game.Tests
 			GameWorld.Require(() => VisitManager.instance.@return.gameObject.activeSelf, 30);
 
 			Assert.Equal(name, GameManager.instance.userToVisit.name);
+			GameWorld.Require(() => Field<Text>(Field<TownInfo>(UIManager.instance, "m_TownInfoPanel"), "m_NameText").text == name, 5);
 			Assert.Equal(UIManager.Screen.VisitTown, UIManager.instance.CurrentScreen);
 
 			// Back: the world moves home and drops the visited town's tiles.

@@ -32,13 +32,17 @@ namespace UnityEngine
 		{
 			List<T> found = new List<T>();
 			string dir = Path.Combine(root, path);
-			if (Directory.Exists(dir) && typeof(T).IsAssignableFrom(typeof(TextAsset)))
+			if (Directory.Exists(dir))
 			{
 				string[] files = Directory.GetFiles(dir);
 				Array.Sort(files, StringComparer.Ordinal);
+				// Text files load as TextAssets, the rest (art not shipped) as blank placeholders.
 				foreach (string file in files)
-					if (IsText(file))
-						found.Add((T)(Object)ReadText(file));
+				{
+					Object asset = IsText(file) ? ReadText(file) : Placeholder(typeof(T), Path.GetFileNameWithoutExtension(file));
+					if (asset is T)
+						found.Add((T)asset);
+				}
 			}
 			return found.ToArray();
 		}

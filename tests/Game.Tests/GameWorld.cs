@@ -35,8 +35,13 @@ namespace Game.Tests
 			server.maintenance = false;
 			server.forceInvalidVersion = false;
 			Engine.Reset();
-			// The game's static that a new process starts with: a previous world may end mid-path.
+			// The game's statics as a new process starts with them: a previous world may end mid-path,
+			// and MobilePurchase keeps its store controller (the offers wait for its products).
 			CamPathController.running = false;
+			foreach (string name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+			{
+				typeof(InApp.MobilePurchase).GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+			}
 			dataDir = dir ?? Directory.CreateTempSubdirectory("game-").FullName;
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 			Host.GameScenes.Register();

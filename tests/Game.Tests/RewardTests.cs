@@ -27,12 +27,6 @@ namespace Game.Tests
 		static void ReturningPlayer(Action<User> change)
 		{
 			change(GameWorld.server.players[GameWorld.NewPlayer().id]);
-			// The billing stand-in is initialised once per process (MobilePurchase keeps its store
-			// controller in statics), as a new process of the game would start without one.
-			foreach (string name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
-			{
-				typeof(InApp.MobilePurchase).GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
-			}
 			GameWorld.Start(GameWorld.dataDir);
 			GameWorld.Require(GameWorld.LoggedIn, 30);
 		}

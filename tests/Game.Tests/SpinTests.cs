@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Messages;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
@@ -78,12 +77,6 @@ namespace Game.Tests
 		[Fact]
 		public void WithoutEnergyTheWheelAsksTheServerAndOffersSpins()
 		{
-			// A new process of the game starts without the store controller that MobilePurchase keeps
-			// in statics (the energy offer waits for its products).
-			foreach (string name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
-			{
-				typeof(InApp.MobilePurchase).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			}
 			var user = GameWorld.NewPlayer();
 			var stored = GameWorld.server.players[user.id];
 			stored.energy = 0;

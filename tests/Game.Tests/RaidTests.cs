@@ -121,6 +121,58 @@ namespace Game.Tests
 			Assert.False(GameManager.instance.localUser.battleLog.First(l => l.id == 900).canRevenge);
 		}
 
+		// A Facebook player (FB_STANDIN_USER, its friends in FB_STANDIN_FRIENDS) logged in from the new-game screen.
+		static User FacebookPlayer(string socialId, string friends)
+		{
+			System.Environment.SetEnvironmentVariable("FB_STANDIN_USER", socialId);
+			System.Environment.SetEnvironmentVariable("FB_STANDIN_FRIENDS", friends);
+			global::Facebook.Unity.FB.LogOut();
+			GameWorld.OpenNewGame();
+			UI.UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
+			GameWorld.Require(GameWorld.LoggedIn, 30);
+			return GameManager.instance.localUser;
+		}
+
+		[Fact]
+		public void AttackingAFriendFromTheAttackHudHitsTheFriend()
+		{
+			string fbUser = System.Environment.GetEnvironmentVariable("FB_STANDIN_USER");
+			string fbFriends = System.Environment.GetEnvironmentVariable("FB_STANDIN_FRIENDS");
+			try
+			{
+				// The friend is another stored player, with a built town.
+				string friendSocialId = "fb" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+				var friend = GameWorld.server.players[FacebookPlayer(friendSocialId, null).id];
+				friend.item0 = friend.item1 = 3;
+				var user = FacebookPlayer("fb" + System.Guid.NewGuid().ToString("N").Substring(0, 8), friendSocialId);
+				GameWorld.server.players[user.id].isTutorialFinished = true;
+				GameWorld.server.players[user.id].energy = 500;
+				var spin = SpinUntil(6, t => t.id != friend.id);
+				ResultAnimationEnded(spin);
+				GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack" && Manager.AttackManager.instance.FriendsInfo != null, 20);
+
+				var panel = Object.FindObjectOfType<UI.AttackPanel>();
+				Field<UnityEngine.UI.Button>(panel, "m_FriendsButton").onClick.Invoke();
+				var row = Object.FindObjectsOfType<UI.AttackListItem>().First(r => r.gameObject.activeInHierarchy && Field<string>(r, "m_AttackerId") == friend.id);
+				Field<UnityEngine.UI.Button>(row, "m_RedButton").onClick.Invoke();
+				// The friend's town is up when the attack HUD names it.
+				GameWorld.Require(() => Field<UnityEngine.UI.Text>(panel, "m_OpponentUserName").text == friend.Name(), 20);
+				Tap(Marker());
+
+				Assert.Contains(friend.Name(), AttackResult());
+				Assert.Equal(GameWorld.server.players[user.id].coins, GameManager.instance.localUser.coins);
+				Assert.Equal(0, GameManager.instance.localUser.state);
+				Assert.Equal(user.id, friend.battleLog[0].userId);
+				Assert.Contains(friend.battleLog[0].type, new[] { 1, 2, 3 });
+			}
+			finally
+			{
+				System.Environment.SetEnvironmentVariable("FB_STANDIN_USER", fbUser);
+				System.Environment.SetEnvironmentVariable("FB_STANDIN_FRIENDS", fbFriends);
+				global::Facebook.Unity.FB.LogOut();
+			}
+		}
+
 		[Fact]
 		public void StealFromTheRichestTakesItsLootAndShowsIt()
 		{

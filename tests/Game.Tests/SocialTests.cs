@@ -230,20 +230,30 @@ namespace Game.Tests
 		[Fact]
 		public void InvitingFriendsSendsThemAndKeepsTodaysList()
 		{
-			SignIn("f1,f2");
+			SignIn("f1,f2,f3");
 			NewGameScreen();
 			UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
 			GameWorld.Require(GameWorld.LoggedIn, 30);
 
 			UIManager.instance.SetActiveInviteFriendsUI(true);
 			var panel = Field<InvitePanel>(UIManager.instance, "m_InviteFriendsPanel");
+			var grid = Field<GridLayoutGroup>(panel, "m_GridLayout");
+			Func<IEnumerable<string>> rows = () => grid.GetComponentsInChildren<InviteItem>().Select(r => r.FriendInviteId).OrderBy(id => id);
+			Assert.Equal(new[] { "f1", "f2", "f3" }, rows());
+			// f3 is left out of this batch.
+			Field<Button>(grid.GetComponentsInChildren<InviteItem>().First(r => r.FriendInviteId == "f3"), "m_SelectButton").onClick.Invoke();
 			Field<Button>(panel, "m_InviteButton").onClick.Invoke();
 			GameWorld.Require(() => Utils.SocialDataManager.instance.NumberOfFriendsInvitedToday() == 2, 10);
 
 			var invite = GameWorld.server.invites.Last();
 			Assert.Equal(new[] { "f1", "f2" }, invite.targets.Select(t => t.socialId));
-			Assert.True(invite.all);
+			Assert.False(invite.all);
 			Assert.True(PlayerPrefs.HasKey(GameManager.instance.localUser.id + "friendspreferences"));
+
+			// Reopened, the panel lists the friend not yet invited once.
+			GameWorld.Require(() => !panel.gameObject.activeSelf, 5);
+			UIManager.instance.SetActiveInviteFriendsUI(true);
+			Assert.Equal(new[] { "f3" }, rows());
 		}
 
 		[Fact]

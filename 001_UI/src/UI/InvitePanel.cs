@@ -585,7 +585,7 @@ namespace UI
         {
             // Existing children are deactivated and reused by index, and only extra ones are
             // instantiated. The grid is never destroyed.
-            var inviteItems = m_GridLayout.transform.GetComponentsInChildren<InviteItem>();
+            var inviteItems = m_GridLayout.transform.GetComponentsInChildren<InviteItem>(true);
             int i = 0;
             for (i = 0; i < inviteItems.Length; i++)
             {

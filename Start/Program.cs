@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -114,6 +115,8 @@ namespace Host
 					case "toggle": Toggle(rest); break;
 					case "press": Gui.Press(rest); break;
 					case "key": Keys.Release((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
+					case "focus": Engine.SendFocus(rest == "on"); break;
+					case "pause": Engine.SendPause(rest == "on"); break;
 					case "wait": return float.Parse(rest, CultureInfo.InvariantCulture);
 					case "show": Show(rest); break;
 					case "quit": Application.Quit(); break;
@@ -132,15 +135,31 @@ namespace Host
 		static GameObject Find(string path)
 		{
 			string[] names = path.Split('/');
-			foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.name == names[0]))
+			// Active top-level objects first, then closed ones (a button wired in the scene still reaches them).
+			foreach (var root in Engine.roots.OrderBy(g => !g.activeSelf).Select(g => g.transform).Where(t => t.name == names[0]))
 			{
-				Transform found = names.Length == 1 ? root : root.Find(string.Join("/", names.Skip(1)));
+				Transform found = root;
+				foreach (string name in names.Skip(1))
+				{
+					found = found == null ? null : Child(found, name);
+				}
 				if (found != null)
 				{
 					return found.gameObject;
 				}
 			}
 			throw new ArgumentException("no object at " + path);
+		}
+
+		// NAME, or NAME[N]: the Nth (0-based) child of that name, as the rows that a list instantiates share one name.
+		static Transform Child(Transform parent, string name)
+		{
+			Match nth = Regex.Match(name, @"^(.*)\[(\d+)\]$");
+			if (!nth.Success)
+			{
+				return parent.Find(name);
+			}
+			return parent.Cast<Transform>().Where(t => t.name == nth.Groups[1].Value).ElementAtOrDefault(int.Parse(nth.Groups[2].Value));
 		}
 
 		static void Click(GameObject target)

@@ -133,6 +133,8 @@ namespace UnityEngine.StandIn
 
 		public static void SendFocus(bool focus) { World.SendToAll("OnApplicationFocus", focus); }
 		public static void SendPause(bool pause) { World.SendToAll("OnApplicationPause", pause); }
+		// The top-level objects of the loaded scenes, active or not (the start's paths begin at them).
+		public static GameObject[] roots { get { return World.roots.ToArray(); } }
 
 		// Application.Quit: OnApplicationQuit to every live behaviour, PlayerPrefs saved, then the flag.
 		internal static void Quit()

@@ -76,6 +76,26 @@ namespace Game.Tests
 			return GameManager.instance.localUser;
 		}
 
+		// A new Facebook account for the stand-in (FB_STANDIN_USER, its friends in FB_STANDIN_FRIENDS); returns its id.
+		public static string SignIn(string friends = null)
+		{
+			string id = "fb" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Environment.SetEnvironmentVariable("FB_STANDIN_USER", id);
+			Environment.SetEnvironmentVariable("FB_STANDIN_FRIENDS", friends);
+			// The stand-in's session outlives a world, as a device's does: another account signs out first.
+			global::Facebook.Unity.FB.LogOut();
+			return id;
+		}
+
+		// A fresh world whose new-game screen's Facebook button logs the signed-in account in.
+		public static User FacebookPlayer()
+		{
+			OpenNewGame();
+			UI.UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
+			Require(LoggedIn, 30);
+			return GameManager.instance.localUser;
+		}
+
 		// The login has ended: the user town is built and the loading screen gone.
 		public static bool LoggedIn()
 		{

@@ -62,6 +62,20 @@ namespace Game.Tests
 			target.gameObject.SendMessage("OnFingerDown", new FingerDownEvent(), SendMessageOptions.DontRequireReceiver);
 		}
 
+		// Opens a list of the attack HUD with its button, attacks the target's row once its town is up,
+		// and returns the result popup's text.
+		static string AttackFromList(string listButton, User target)
+		{
+			var panel = Object.FindObjectOfType<UI.AttackPanel>();
+			Field<UnityEngine.UI.Button>(panel, listButton).onClick.Invoke();
+			var row = Object.FindObjectsOfType<UI.AttackListItem>().First(r => r.gameObject.activeInHierarchy && Field<string>(r, "m_AttackerId") == target.id);
+			Field<UnityEngine.UI.Button>(row, "m_RedButton").onClick.Invoke();
+			// The target's town is up when the attack HUD names it.
+			GameWorld.Require(() => Field<UnityEngine.UI.Text>(panel, "m_OpponentUserName").text == target.Name(), 20);
+			Tap(Marker());
+			return AttackResult();
+		}
+
 		// The result HUD (the screen may already be the Facebook pop-up that the tutorial's end opens).
 		static string AttackResult()
 		{
@@ -107,30 +121,10 @@ namespace Game.Tests
 			ResultAnimationEnded(spin);
 			GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack", 20);
 
-			var panel = Object.FindObjectOfType<UI.AttackPanel>();
-			Field<UnityEngine.UI.Button>(panel, "m_RevengeButton").onClick.Invoke();
-			var row = Object.FindObjectsOfType<UI.AttackListItem>().First(r => r.gameObject.activeInHierarchy && Field<string>(r, "m_AttackerId") == rival.id);
-			Field<UnityEngine.UI.Button>(row, "m_RedButton").onClick.Invoke();
-			// The rival's town is up when the attack HUD names it.
-			GameWorld.Require(() => Field<UnityEngine.UI.Text>(panel, "m_OpponentUserName").text == rival.Name(), 20);
-			Tap(Marker());
-
-			Assert.Contains(rival.Name(), AttackResult());
+			Assert.Contains(rival.Name(), AttackFromList("m_RevengeButton", rival));
 			Assert.Equal(user.id, rival.battleLog[0].userId);
 			Assert.Contains(rival.battleLog[0].type, new[] { 4, 5, 6 });
 			Assert.False(GameManager.instance.localUser.battleLog.First(l => l.id == 900).canRevenge);
-		}
-
-		// A Facebook player (FB_STANDIN_USER, its friends in FB_STANDIN_FRIENDS) logged in from the new-game screen.
-		static User FacebookPlayer(string socialId, string friends)
-		{
-			System.Environment.SetEnvironmentVariable("FB_STANDIN_USER", socialId);
-			System.Environment.SetEnvironmentVariable("FB_STANDIN_FRIENDS", friends);
-			global::Facebook.Unity.FB.LogOut();
-			GameWorld.OpenNewGame();
-			UI.UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
-			GameWorld.Require(GameWorld.LoggedIn, 30);
-			return GameManager.instance.localUser;
 		}
 
 		[Fact]
@@ -141,25 +135,18 @@ namespace Game.Tests
 			try
 			{
 				// The friend is another stored player, with a built town.
-				string friendSocialId = "fb" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
-				var friend = GameWorld.server.players[FacebookPlayer(friendSocialId, null).id];
+				string friendSocialId = GameWorld.SignIn();
+				var friend = GameWorld.server.players[GameWorld.FacebookPlayer().id];
 				friend.item0 = friend.item1 = 3;
-				var user = FacebookPlayer("fb" + System.Guid.NewGuid().ToString("N").Substring(0, 8), friendSocialId);
+				GameWorld.SignIn(friendSocialId);
+				var user = GameWorld.FacebookPlayer();
 				GameWorld.server.players[user.id].isTutorialFinished = true;
 				GameWorld.server.players[user.id].energy = 500;
 				var spin = SpinUntil(6, t => t.id != friend.id);
 				ResultAnimationEnded(spin);
 				GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack" && Manager.AttackManager.instance.FriendsInfo != null, 20);
 
-				var panel = Object.FindObjectOfType<UI.AttackPanel>();
-				Field<UnityEngine.UI.Button>(panel, "m_FriendsButton").onClick.Invoke();
-				var row = Object.FindObjectsOfType<UI.AttackListItem>().First(r => r.gameObject.activeInHierarchy && Field<string>(r, "m_AttackerId") == friend.id);
-				Field<UnityEngine.UI.Button>(row, "m_RedButton").onClick.Invoke();
-				// The friend's town is up when the attack HUD names it.
-				GameWorld.Require(() => Field<UnityEngine.UI.Text>(panel, "m_OpponentUserName").text == friend.Name(), 20);
-				Tap(Marker());
-
-				Assert.Contains(friend.Name(), AttackResult());
+				Assert.Contains(friend.Name(), AttackFromList("m_FriendsButton", friend));
 				Assert.Equal(GameWorld.server.players[user.id].coins, GameManager.instance.localUser.coins);
 				Assert.Equal(0, GameManager.instance.localUser.state);
 				Assert.Equal(user.id, friend.battleLog[0].userId);

@@ -134,16 +134,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("FB_STANDIN_APPLINK", "https://fb.me/cats?campaign=spring&ad_set=cats&ad_names=banner&fb_source=feed");
 			try
 			{
-				// The loader ends its loading with no payload when it opens the new-game screen.
-				bool opened = false;
-				Action<Messages.LoginPayload> onEnded = payload => opened |= payload == null;
-				Loader.OnLoadingEnded += onEnded;
-				GameWorld.Start();
-				GameWorld.Require(() => opened, 20);
-				Loader.OnLoadingEnded -= onEnded;
-				UI.UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
-				GameWorld.Require(GameWorld.LoggedIn, 30);
-				string id = GameManager.instance.localUser.id;
+				string id = GameWorld.FacebookPlayer().id;
 				GameWorld.Require(() => GameWorld.server.campaigns.Count(c => c.user.id == id) == 2, 5);
 
 				var sent = GameWorld.server.campaigns.Where(c => c.user.id == id).Select(c => string.Join(",", c.parameters));

@@ -26,33 +26,6 @@ namespace Game.Tests
 			global::Facebook.Unity.FB.LogOut();
 		}
 
-		static string SignIn(string friends = null)
-		{
-			string id = "fb" + Guid.NewGuid().ToString("N").Substring(0, 8);
-			Environment.SetEnvironmentVariable("FB_STANDIN_USER", id);
-			Environment.SetEnvironmentVariable("FB_STANDIN_FRIENDS", friends);
-			// The stand-in's session outlives a world, as a device's does: another account signs out first.
-			global::Facebook.Unity.FB.LogOut();
-			return id;
-		}
-
-		// A fresh world run until the new-game screen opens.
-		static void NewGameScreen(string dir = null)
-		{
-			bool opened = false;
-			Action<LoginPayload> onEnded = payload => opened |= payload == null;
-			Loader.OnLoadingEnded += onEnded;
-			try
-			{
-				GameWorld.Start(dir);
-				GameWorld.Require(() => opened, 20);
-			}
-			finally
-			{
-				Loader.OnLoadingEnded -= onEnded;
-			}
-		}
-
 		static T Field<T>(object target, string name)
 		{
 			for (Type type = target.GetType(); ; type = type.BaseType)
@@ -76,11 +49,8 @@ namespace Game.Tests
 		[Fact]
 		public void FacebookLoginLogsInWithTheSocialIdAndKeepsIt()
 		{
-			string fbId = SignIn();
-			NewGameScreen();
-
-			UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
-			GameWorld.Require(GameWorld.LoggedIn, 30);
+			string fbId = GameWorld.SignIn();
+			GameWorld.FacebookPlayer();
 
 			Assert.Equal(fbId, GameManager.instance.localUser.socialId);
 			Assert.True(Stored().isSocialUser);
@@ -91,7 +61,7 @@ namespace Game.Tests
 		public void CancelledFacebookLoginShowsTheRetryPopup()
 		{
 			Environment.SetEnvironmentVariable("FB_STANDIN_USER", "");
-			NewGameScreen();
+			GameWorld.OpenNewGame();
 			int players = GameWorld.server.players.Count;
 
 			UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
@@ -108,7 +78,7 @@ namespace Game.Tests
 		public void LinkingAPlayerToFacebookKeepsTheAccountAndSavesTheSocialId()
 		{
 			var user = GameWorld.NewPlayer();
-			string fbId = SignIn();
+			string fbId = GameWorld.SignIn();
 
 			GameManager.instance.ConnectToFB();
 			GameWorld.Require(() => Utils.PreferenceManager.instance.data.socialId == fbId && GameWorld.LoggedIn(), 30);
@@ -122,7 +92,7 @@ namespace Game.Tests
 		public void DisconnectingOffersToContinueAsTheLastName()
 		{
 			GameWorld.NewPlayer();
-			string fbId = SignIn();
+			string fbId = GameWorld.SignIn();
 			GameManager.instance.ConnectToFB();
 			GameWorld.Require(() => Utils.PreferenceManager.instance.data.socialId == fbId && GameWorld.LoggedIn(), 30);
 
@@ -178,15 +148,10 @@ namespace Game.Tests
 		[Fact]
 		public void FriendsBoardListsTheFacebookFriendsWhoPlayAndThePlayer()
 		{
-			string friendId = SignIn();
-			NewGameScreen();
-			UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
-			GameWorld.Require(GameWorld.LoggedIn, 30);
-			string friend = GameManager.instance.localUser.id;
-			SignIn(friendId);
-			NewGameScreen();
-			UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
-			GameWorld.Require(GameWorld.LoggedIn, 30);
+			string friendId = GameWorld.SignIn();
+			string friend = GameWorld.FacebookPlayer().id;
+			GameWorld.SignIn(friendId);
+			GameWorld.FacebookPlayer();
 
 			LeaderboardManager.instance.Open();
 			GameWorld.Require(() => LeaderboardManager.instance.friendGrid.GetComponentsInChildren<LeaderboardItem>().Length > 0, 10);
@@ -230,10 +195,8 @@ namespace Game.Tests
 		[Fact]
 		public void InvitingFriendsSendsThemAndKeepsTodaysList()
 		{
-			SignIn("f1,f2,f3");
-			NewGameScreen();
-			UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
-			GameWorld.Require(GameWorld.LoggedIn, 30);
+			GameWorld.SignIn("f1,f2,f3");
+			GameWorld.FacebookPlayer();
 
 			UIManager.instance.SetActiveInviteFriendsUI(true);
 			var panel = Field<InvitePanel>(UIManager.instance, "m_InviteFriendsPanel");

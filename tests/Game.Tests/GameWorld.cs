@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Messages;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,6 +12,7 @@ namespace Game.Tests
 	// game-server stand-in on 1508 in this process (started once for the run).
 	public static class GameWorld
 	{
+		const BindingFlags c_Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 		static GameServer.Server s_Server;
 
 		public static GameServer.Server server
@@ -40,7 +42,7 @@ namespace Game.Tests
 			CamPathController.running = false;
 			foreach (string name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
 			{
-				typeof(InApp.MobilePurchase).GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+				typeof(InApp.MobilePurchase).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			}
 			dataDir = dir ?? Directory.CreateTempSubdirectory("game-").FullName;
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
@@ -102,6 +104,50 @@ namespace Game.Tests
 			return GameManager.instance != null && !string.IsNullOrEmpty(GameManager.instance.localUser.id)
 				&& UnityEngine.Object.FindObjectOfType<Town.Town>() != null
 				&& !UI.UIManager.instance.loadingScreen.gameObject.activeSelf;
+		}
+
+		// A new player whose stored state has finished the tutorial (so spins reach every slot), with
+		// the energy for them (as the server's energy cheat sets it).
+		public static User Raider()
+		{
+			var user = NewPlayer();
+			server.players[user.id].isTutorialFinished = true;
+			server.players[user.id].energy = 500;
+			return user;
+		}
+
+		// Spins through the client until the server answers the given result (on the given target);
+		// its raid stays pending.
+		public static SpinPayload SpinUntil(int result, Func<User, bool> target = null)
+		{
+			SpinPayload spin = null;
+			while (spin == null || spin.result != result || (target != null && !target(spin.targets[0])))
+			{
+				// Another raid is left undone: the stored state goes back to none, as a raid's end sets it.
+				server.players[GameManager.instance.localUser.id].state = 0;
+				bool done = false;
+				GameManager.instance.StartCoroutine(Network.Client.instance.Spin(GameManager.instance.localUser.id, (q, r) => { spin = r; done = true; }, "test"));
+				Require(() => done, 10);
+				Xunit.Assert.NotNull(spin);
+			}
+			return spin;
+		}
+
+		// What the game does when the spin's result animation has ended.
+		public static void ResultAnimationEnded(SpinPayload spin)
+		{
+			typeof(GameManager).GetMethod("OnSpinResultAnimationEnded", c_Any).Invoke(GameManager.instance, new object[] { spin });
+		}
+
+		// A field of the object or of one of its base classes, public or not.
+		public static T Field<T>(object target, string name)
+		{
+			for (Type type = target.GetType(); ; type = type.BaseType)
+			{
+				FieldInfo field = type.GetField(name, c_Any);
+				if (field != null)
+					return (T)field.GetValue(target);
+			}
 		}
 
 		public static void Require(Func<bool> condition, float seconds)

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Messages;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -14,11 +13,6 @@ namespace Game.Tests
 	// debug tools.
 	public class PlayerTests
 	{
-		static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
-		}
-
 		static void Spin()
 		{
 			var pointer = new PointerEventData(EventSystem.current);
@@ -36,7 +30,7 @@ namespace Game.Tests
 			GameWorld.NewPlayer();
 			var settings = UI.SettingsManager.instance;
 			settings.Open();
-			Assert.Equal("v " + Config.CurrentBundleVersion.platformVersion, Field<Text>(settings, "m_VersionText").text);
+			Assert.Equal("v " + Config.CurrentBundleVersion.platformVersion, GameWorld.Field<Text>(settings, "m_VersionText").text);
 
 			settings.EnableMusic(false);
 			settings.EnableSFX(false);
@@ -47,8 +41,8 @@ namespace Game.Tests
 			Assert.Equal(0f, AudioController.categoryVolumes["Music"]);
 			Assert.Equal(0f, AudioController.categoryVolumes["SFX"]);
 			Assert.Equal(new[] { 0, 0, 0, 0 }, new[] { PlayerPrefs.GetInt("Music"), PlayerPrefs.GetInt("SFX"), PlayerPrefs.GetInt("Push"), PlayerPrefs.GetInt("Locals") });
-			Assert.False(Field<Toggle>(settings, "musicToggle").isOn);
-			Assert.False(Field<Toggle>(settings, "localsToggle").isOn);
+			Assert.False(GameWorld.Field<Toggle>(settings, "musicToggle").isOn);
+			Assert.False(GameWorld.Field<Toggle>(settings, "localsToggle").isOn);
 			Assert.Empty(VoxelBusters.NativePlugins.NPBinding.NotificationService.scheduledNotifications);
 			Assert.Null(VoxelBusters.NativePlugins.NPBinding.NotificationService.remoteNotificationToken);
 		}
@@ -91,7 +85,7 @@ namespace Game.Tests
 
 			names.Validate(" Ada");
 			Assert.False(names.submit.interactable);
-			Field<InputField>(names, "m_NameField").text = "Ada";
+			GameWorld.Field<InputField>(names, "m_NameField").text = "Ada";
 			names.Validate("Ada");
 			Assert.True(names.submit.interactable);
 			names.Submit();
@@ -142,17 +136,17 @@ namespace Game.Tests
 			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen == UI.UIManager.Screen.FBPerks, 10);
 			Keys.Release(KeyCode.Escape);
 			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen != UI.UIManager.Screen.FBPerks, 2);
-			var menu = Field<UI.MainMenuPanel>(UI.UIManager.instance, "m_MainMenuScreen");
+			var menu = GameWorld.Field<UI.MainMenuPanel>(UI.UIManager.instance, "m_MainMenuScreen");
 
-			Field<Button>(menu, "m_MyLandButton").onClick.Invoke();
+			GameWorld.Field<Button>(menu, "m_MyLandButton").onClick.Invoke();
 			GameWorld.Require(() => CameraController.instance.currentState == "Island", 10);
-			Field<Button>(menu, "m_LotteryButton").onClick.Invoke();
+			GameWorld.Field<Button>(menu, "m_LotteryButton").onClick.Invoke();
 			GameWorld.Require(() => CameraController.instance.currentState == "DailyReward", 10);
-			Field<Button>(menu, "m_PlayButton").onClick.Invoke();
+			GameWorld.Field<Button>(menu, "m_PlayButton").onClick.Invoke();
 			GameWorld.Require(() => CameraController.instance.currentState == "Wheel", 10);
 			Keys.Release(KeyCode.Escape);
 			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen == UI.UIManager.Screen.PopUp, 2);
-			Field<Button>(UnityEngine.Object.FindObjectOfType<UI.PopupScreen>(), "m_ConfirmButton").onClick.Invoke();
+			GameWorld.Field<Button>(UnityEngine.Object.FindObjectOfType<UI.PopupScreen>(), "m_ConfirmButton").onClick.Invoke();
 
 			GameWorld.Require(() => Engine.quitRequested, 2);
 		}
@@ -162,7 +156,7 @@ namespace Game.Tests
 		{
 			User user = GameWorld.NewPlayer();
 			var cheats = UnityEngine.Object.FindObjectOfType<UI.CheatScreen>();
-			Field<InputField>(cheats, "m_CoinsTextfield").text = "123456";
+			GameWorld.Field<InputField>(cheats, "m_CoinsTextfield").text = "123456";
 			cheats.CheatCoinsButtonPressed();
 
 			GameWorld.Require(() => GameWorld.server.players[user.id].coins == 123456, 10);

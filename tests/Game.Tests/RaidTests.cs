@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Messages;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -10,50 +9,10 @@ namespace Game.Tests
 	// Issue 9's jobs: attack, revenge, steal, resume an interrupted raid.
 	public class RaidTests
 	{
-		const BindingFlags c_Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-		// A new player whose stored state has finished the tutorial (so spins reach every slot), with
-		// the energy for them (as the server's energy cheat sets it).
-		static User Raider()
-		{
-			var user = GameWorld.NewPlayer();
-			GameWorld.server.players[user.id].isTutorialFinished = true;
-			GameWorld.server.players[user.id].energy = 500;
-			return user;
-		}
-
-		// Spins through the client until the server answers the given result (on the given target);
-		// its raid stays pending.
-		static SpinPayload SpinUntil(int result, System.Func<User, bool> target = null)
-		{
-			SpinPayload spin = null;
-			while (spin == null || spin.result != result || (target != null && !target(spin.targets[0])))
-			{
-				// Another raid is left undone: the stored state goes back to none, as a raid's end sets it.
-				GameWorld.server.players[GameManager.instance.localUser.id].state = 0;
-				bool done = false;
-				GameManager.instance.StartCoroutine(Network.Client.instance.Spin(GameManager.instance.localUser.id, (q, r) => { spin = r; done = true; }, "test"));
-				GameWorld.Require(() => done, 10);
-				Assert.NotNull(spin);
-			}
-			return spin;
-		}
-
-		// What the game does when the spin's result animation has ended.
-		static void ResultAnimationEnded(SpinPayload spin)
-		{
-			typeof(GameManager).GetMethod("OnSpinResultAnimationEnded", c_Any).Invoke(GameManager.instance, new object[] { spin });
-		}
-
-		static T Field<T>(object target, string name)
-		{
-			return (T)target.GetType().GetField(name, c_Any).GetValue(target);
-		}
-
 		// The raid markers of the current attack town.
 		static HoverChangeScale Marker()
 		{
-			var town = Field<Town.Town>(Town.TownManager.instance, "m_AttackTown");
+			var town = GameWorld.Field<Town.Town>(Town.TownManager.instance, "m_AttackTown");
 			return town == null ? null : town.GetComponentsInChildren<HoverChangeScale>().FirstOrDefault(m => m.gameObject.activeInHierarchy);
 		}
 
@@ -67,11 +26,11 @@ namespace Game.Tests
 		static string AttackFromList(string listButton, User target)
 		{
 			var panel = Object.FindObjectOfType<UI.AttackPanel>();
-			Field<UnityEngine.UI.Button>(panel, listButton).onClick.Invoke();
-			var row = Object.FindObjectsOfType<UI.AttackListItem>().First(r => r.gameObject.activeInHierarchy && Field<string>(r, "m_AttackerId") == target.id);
-			Field<UnityEngine.UI.Button>(row, "m_RedButton").onClick.Invoke();
+			GameWorld.Field<UnityEngine.UI.Button>(panel, listButton).onClick.Invoke();
+			var row = Object.FindObjectsOfType<UI.AttackListItem>().First(r => r.gameObject.activeInHierarchy && GameWorld.Field<string>(r, "m_AttackerId") == target.id);
+			GameWorld.Field<UnityEngine.UI.Button>(row, "m_RedButton").onClick.Invoke();
 			// The target's town is up when the attack HUD names it.
-			GameWorld.Require(() => Field<UnityEngine.UI.Text>(panel, "m_OpponentUserName").text == target.Name(), 20);
+			GameWorld.Require(() => GameWorld.Field<UnityEngine.UI.Text>(panel, "m_OpponentUserName").text == target.Name(), 20);
 			Tap(Marker());
 			return AttackResult();
 		}
@@ -80,19 +39,19 @@ namespace Game.Tests
 		static string AttackResult()
 		{
 			var panel = Object.FindObjectOfType<UI.AttackPanel>();
-			GameWorld.Require(() => Field<Animator>(panel, "m_AttackResultAnimator").GetBool("ShowHud"), 30);
-			return Field<UnityEngine.UI.Text>(panel, "m_AttackResultText").text;
+			GameWorld.Require(() => GameWorld.Field<Animator>(panel, "m_AttackResultAnimator").GetBool("ShowHud"), 30);
+			return GameWorld.Field<UnityEngine.UI.Text>(panel, "m_AttackResultText").text;
 		}
 
 		[Fact]
 		public void AttackHitsTheSpunTargetAndShowsTheCoinsWon()
 		{
-			var user = Raider();
-			var spin = SpinUntil(6);
-			ResultAnimationEnded(spin);
+			var user = GameWorld.Raider();
+			var spin = GameWorld.SpinUntil(6);
+			GameWorld.ResultAnimationEnded(spin);
 			GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack", 20);
 			// The attack HUD opens when the world stops at the attack town.
-			GameWorld.Require(() => Field<Animator>(Object.FindObjectOfType<UI.AttackPanel>(), "m_AttackHudAnimator").GetBool("ShowHud"), 20);
+			GameWorld.Require(() => GameWorld.Field<Animator>(Object.FindObjectOfType<UI.AttackPanel>(), "m_AttackHudAnimator").GetBool("ShowHud"), 20);
 			Tap(Marker());
 
 			string text = AttackResult();
@@ -112,13 +71,13 @@ namespace Game.Tests
 			var server = GameWorld.server;
 			var rival = server.players[GameWorld.NewPlayer().id];
 			rival.item0 = rival.item1 = 3;
-			var user = Raider();
+			var user = GameWorld.Raider();
 			server.players[user.id].battleLog = new System.Collections.Generic.List<BattleLog>
 			{
 				new BattleLog { id = 900, userId = rival.id, userName = rival.Name(), target = user.id, type = 2, canRevenge = true },
 			};
-			var spin = SpinUntil(6, t => t.id != rival.id);
-			ResultAnimationEnded(spin);
+			var spin = GameWorld.SpinUntil(6, t => t.id != rival.id);
+			GameWorld.ResultAnimationEnded(spin);
 			GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack", 20);
 
 			Assert.Contains(rival.Name(), AttackFromList("m_RevengeButton", rival));
@@ -142,8 +101,8 @@ namespace Game.Tests
 				var user = GameWorld.FacebookPlayer();
 				GameWorld.server.players[user.id].isTutorialFinished = true;
 				GameWorld.server.players[user.id].energy = 500;
-				var spin = SpinUntil(6, t => t.id != friend.id);
-				ResultAnimationEnded(spin);
+				var spin = GameWorld.SpinUntil(6, t => t.id != friend.id);
+				GameWorld.ResultAnimationEnded(spin);
 				GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack" && Manager.AttackManager.instance.FriendsInfo != null, 20);
 
 				Assert.Contains(friend.Name(), AttackFromList("m_FriendsButton", friend));
@@ -163,17 +122,17 @@ namespace Game.Tests
 		[Fact]
 		public void StealFromTheRichestTakesItsLootAndShowsIt()
 		{
-			var user = Raider();
-			var spin = SpinUntil(7);
+			var user = GameWorld.Raider();
+			var spin = GameWorld.SpinUntil(7);
 			int before = GameManager.instance.localUser.coins;
-			ResultAnimationEnded(spin);
+			GameWorld.ResultAnimationEnded(spin);
 			var panel = Object.FindObjectOfType<UI.StealPanel>();
 			// The steal HUD is up when it names the richest target.
-			GameWorld.Require(() => Field<UnityEngine.UI.Text>(panel, "m_LordName").text == spin.targets[0].Name(), 20);
+			GameWorld.Require(() => GameWorld.Field<UnityEngine.UI.Text>(panel, "m_LordName").text == spin.targets[0].Name(), 20);
 			// Its buttons come up when the world stops at the steal towns.
-			GameWorld.Require(() => Field<Animator>(panel, "m_StealHudAnimator").GetBool("ShowHud"), 20);
+			GameWorld.Require(() => GameWorld.Field<Animator>(panel, "m_StealHudAnimator").GetBool("ShowHud"), 20);
 			// The button whose town holds target 0, the richest.
-			var button = Field<UnityEngine.UI.Button>(panel, "m_Target" + (System.Array.IndexOf(UI.StealPanel.places, 0) + 1));
+			var button = GameWorld.Field<UnityEngine.UI.Button>(panel, "m_Target" + (System.Array.IndexOf(UI.StealPanel.places, 0) + 1));
 			User fatCat = null;
 			UI.UIManager.OnNewFatCatReceived += u => fatCat = u;
 			button.onClick.Invoke();
@@ -182,15 +141,15 @@ namespace Game.Tests
 			int stolen = GameManager.instance.localUser.coins - before;
 			Assert.Equal(spin.targets[0].coins, stolen);
 			Assert.Equal(GameWorld.server.players[user.id].coins, GameManager.instance.localUser.coins);
-			Assert.Contains(Utils.Formater.ToSignedCurrency(stolen), Field<UnityEngine.UI.Text>(panel, "m_StealText").text);
+			Assert.Contains(Utils.Formater.ToSignedCurrency(stolen), GameWorld.Field<UnityEngine.UI.Text>(panel, "m_StealText").text);
 			Assert.NotNull(fatCat);
 		}
 
 		[Fact]
 		public void InterruptedAttackResumesAtLogin()
 		{
-			var user = Raider();
-			var spin = SpinUntil(6);
+			var user = GameWorld.Raider();
+			var spin = GameWorld.SpinUntil(6);
 			// The game is closed before the spin's animation ends; the player comes back.
 			GameWorld.Start(GameWorld.dataDir);
 			GameWorld.Require(() => GameWorld.LoggedIn() && Marker() != null && CameraController.instance.currentState == "Attack", 30);

@@ -85,25 +85,12 @@ namespace Game.Tests
 		[Fact]
 		public void AStealFromTheRichestReportsItsAchievements()
 		{
-			var user = GameWorld.NewPlayer();
-			GameWorld.server.players[user.id].isTutorialFinished = true;
-			GameWorld.server.players[user.id].energy = 500;
-			// Spins until the server answers a steal (another raid left undone goes back to none).
-			Messages.SpinPayload spin = null;
-			while (spin == null || spin.result != 7)
-			{
-				GameWorld.server.players[user.id].state = 0;
-				bool done = false;
-				GameManager.instance.StartCoroutine(Network.Client.instance.Spin(user.id, (q, r) => { spin = r; done = true; }, "test"));
-				GameWorld.Require(() => done, 10);
-			}
-			var any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-			typeof(GameManager).GetMethod("OnSpinResultAnimationEnded", any).Invoke(GameManager.instance, new object[] { spin });
+			GameWorld.Raider();
+			GameWorld.ResultAnimationEnded(GameWorld.SpinUntil(7));
 			var panel = UnityEngine.Object.FindObjectOfType<UI.StealPanel>();
-			Func<string, object> field = name => typeof(UI.StealPanel).GetField(name, any).GetValue(panel);
-			GameWorld.Require(() => ((Animator)field("m_StealHudAnimator")).GetBool("ShowHud"), 20);
+			GameWorld.Require(() => GameWorld.Field<Animator>(panel, "m_StealHudAnimator").GetBool("ShowHud"), 20);
 			// The button whose town holds target 0, the richest.
-			((UnityEngine.UI.Button)field("m_Target" + (Array.IndexOf(UI.StealPanel.places, 0) + 1))).onClick.Invoke();
+			GameWorld.Field<UnityEngine.UI.Button>(panel, "m_Target" + (Array.IndexOf(UI.StealPanel.places, 0) + 1)).onClick.Invoke();
 
 			var reported = NPBinding.GameServices.reportedProgress;
 			GameWorld.Require(() => reported.ContainsKey("TopCatJudge"), 30);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using Messages;
 using UI;
 using UnityEngine;
@@ -26,19 +25,9 @@ namespace Game.Tests
 			global::Facebook.Unity.FB.LogOut();
 		}
 
-		static T Field<T>(object target, string name)
-		{
-			for (Type type = target.GetType(); ; type = type.BaseType)
-			{
-				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (field != null)
-					return (T)field.GetValue(target);
-			}
-		}
-
 		static PopupScreen Popup()
 		{
-			return Field<PopupScreen>(UIManager.instance.PopupController, "m_PopupScreenType1");
+			return GameWorld.Field<PopupScreen>(UIManager.instance.PopupController, "m_PopupScreenType1");
 		}
 
 		static User Stored()
@@ -65,11 +54,11 @@ namespace Game.Tests
 			int players = GameWorld.server.players.Count;
 
 			UIManager.instance.newGameScreen.ConnectToFBButtonPressed();
-			GameWorld.Require(() => Popup().gameObject.activeInHierarchy && Field<Text>(Popup(), "m_PopupTitle").text == Language.Get("POPUP_FB_CONNECT_ERROR_TITLE"), 5);
+			GameWorld.Require(() => Popup().gameObject.activeInHierarchy && GameWorld.Field<Text>(Popup(), "m_PopupTitle").text == Language.Get("POPUP_FB_CONNECT_ERROR_TITLE"), 5);
 			Assert.False(UIManager.instance.newGameScreen.gameObject.activeSelf);
 
 			// Try again: the login choice runs anew and the new-game screen is back.
-			Field<Button>(Popup(), "m_ConfirmButton").onClick.Invoke();
+			GameWorld.Field<Button>(Popup(), "m_ConfirmButton").onClick.Invoke();
 			GameWorld.Require(() => UIManager.instance.newGameScreen.gameObject.activeSelf, 5);
 			Assert.Equal(players, GameWorld.server.players.Count);
 		}
@@ -97,11 +86,11 @@ namespace Game.Tests
 			GameWorld.Require(() => Utils.PreferenceManager.instance.data.socialId == fbId && GameWorld.LoggedIn(), 30);
 
 			SettingsManager.instance.FacebookDisconnectClicked();
-			Field<Button>(Popup(), "m_ConfirmButton").onClick.Invoke();
+			GameWorld.Field<Button>(Popup(), "m_ConfirmButton").onClick.Invoke();
 			GameWorld.Require(() => UIManager.instance.newGameScreen.gameObject.activeSelf, 5);
 
 			Assert.False(Utils.FacebookHelper.IsLoggedIn);
-			var label = Field<Text>(UIManager.instance.newGameScreen, "m_OldUserNameText");
+			var label = GameWorld.Field<Text>(UIManager.instance.newGameScreen, "m_OldUserNameText");
 			Assert.True(label.gameObject.activeSelf);
 			Assert.Equal(string.Format(Language.Get("NEW_GAME_CONTINUE_AS_TEXT"), Utils.PreferenceManager.instance.data.lastName), label.text);
 		}
@@ -119,7 +108,7 @@ namespace Game.Tests
 			GameWorld.Require(() => GameManager.instance.localUser.coins == 777777, 10);
 
 			// The HUD's coins follow the new login.
-			var coins = Field<TMPro.TextMeshProUGUI>(Field<MainMenuPanel>(UIManager.instance, "m_MainMenuScreen"), "m_UserCoinsText");
+			var coins = GameWorld.Field<TMPro.TextMeshProUGUI>(GameWorld.Field<MainMenuPanel>(UIManager.instance, "m_MainMenuScreen"), "m_UserCoinsText");
 			GameWorld.Require(() => coins.text == Utils.Formater.ToCurrency(777777), 10);
 
 			Assert.NotEqual(paused, GameManager.instance.localUser.lastActivity);
@@ -138,8 +127,8 @@ namespace Game.Tests
 
 			var rows = LeaderboardManager.instance.grid.GetComponentsInChildren<LeaderboardItem>();
 			Assert.Equal(Math.Min(LeaderboardManager.c_MaxNumberOfItems, GameWorld.server.players.Count + GameWorld.server.generated.Count), rows.Length);
-			Assert.Equal("1", Field<TMPro.TextMeshProUGUI>(rows[0], "m_Rank").text);
-			Assert.Equal(Utils.Formater.ToCurrency(xp), Field<TMPro.TextMeshProUGUI>(rows[0], "m_Points").text);
+			Assert.Equal("1", GameWorld.Field<TMPro.TextMeshProUGUI>(rows[0], "m_Rank").text);
+			Assert.Equal(Utils.Formater.ToCurrency(xp), GameWorld.Field<TMPro.TextMeshProUGUI>(rows[0], "m_Points").text);
 			// The player's own row is the one that cannot be visited.
 			Assert.False(rows[0].GetComponent<Button>().interactable);
 			Assert.True(rows.Skip(1).All(r => r.GetComponent<Button>().interactable));
@@ -175,12 +164,12 @@ namespace Game.Tests
 			GameWorld.Require(() => LeaderboardManager.instance.grid.GetComponentsInChildren<LeaderboardItem>().Length > 1, 10);
 
 			var row = LeaderboardManager.instance.grid.GetComponentsInChildren<LeaderboardItem>().First(r => r.GetComponent<Button>().interactable);
-			string name = Field<Text>(row, "m_UserName").text;
+			string name = GameWorld.Field<Text>(row, "m_UserName").text;
 			row.GetComponent<Button>().onClick.Invoke();
 			GameWorld.Require(() => VisitManager.instance.@return.gameObject.activeSelf, 30);
 
 			Assert.Equal(name, GameManager.instance.userToVisit.name);
-			GameWorld.Require(() => Field<Text>(Field<TownInfo>(UIManager.instance, "m_TownInfoPanel"), "m_NameText").text == name, 5);
+			GameWorld.Require(() => GameWorld.Field<Text>(GameWorld.Field<TownInfo>(UIManager.instance, "m_TownInfoPanel"), "m_NameText").text == name, 5);
 			Assert.Equal(UIManager.Screen.VisitTown, UIManager.instance.CurrentScreen);
 
 			// Back: the world moves home and drops the visited town's tiles.
@@ -199,13 +188,13 @@ namespace Game.Tests
 			GameWorld.FacebookPlayer();
 
 			UIManager.instance.SetActiveInviteFriendsUI(true);
-			var panel = Field<InvitePanel>(UIManager.instance, "m_InviteFriendsPanel");
-			var grid = Field<GridLayoutGroup>(panel, "m_GridLayout");
+			var panel = GameWorld.Field<InvitePanel>(UIManager.instance, "m_InviteFriendsPanel");
+			var grid = GameWorld.Field<GridLayoutGroup>(panel, "m_GridLayout");
 			Func<IEnumerable<string>> rows = () => grid.GetComponentsInChildren<InviteItem>().Select(r => r.FriendInviteId).OrderBy(id => id);
 			Assert.Equal(new[] { "f1", "f2", "f3" }, rows());
 			// f3 is left out of this batch.
-			Field<Button>(grid.GetComponentsInChildren<InviteItem>().First(r => r.FriendInviteId == "f3"), "m_SelectButton").onClick.Invoke();
-			Field<Button>(panel, "m_InviteButton").onClick.Invoke();
+			GameWorld.Field<Button>(grid.GetComponentsInChildren<InviteItem>().First(r => r.FriendInviteId == "f3"), "m_SelectButton").onClick.Invoke();
+			GameWorld.Field<Button>(panel, "m_InviteButton").onClick.Invoke();
 			GameWorld.Require(() => Utils.SocialDataManager.instance.NumberOfFriendsInvitedToday() == 2, 10);
 
 			var invite = GameWorld.server.invites.Last();
@@ -232,14 +221,14 @@ namespace Game.Tests
 
 			Assert.True(NewsManager.instance.IsOpened);
 			var item = NewsManager.instance.grid.GetComponentsInChildren<NewItem>()[0];
-			Assert.Equal("Robber", Field<Text>(item, "m_UserName").text);
+			Assert.Equal("Robber", GameWorld.Field<Text>(item, "m_UserName").text);
 			Assert.Contains(9001, BattleLogger.instance.Load(user).ids);
 
 			// A later entry arrives with another reply: only the unread one shows in the banner.
 			stored.battleLog.Insert(0, new BattleLog { id = 9002, type = 2, userId = "rival", userName = "Raider", time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
 			LeaderboardManager.instance.Open();
 			GameWorld.Require(() => BattleLogger.instance.Load(user).ids.Contains(9002), 10);
-			Assert.Equal(string.Format(Language.Get("BANNER_TEXT_2"), "Raider"), Field<Text>(BannerManager.instance, "m_Text").text);
+			Assert.Equal(string.Format(Language.Get("BANNER_TEXT_2"), "Raider"), GameWorld.Field<Text>(BannerManager.instance, "m_Text").text);
 		}
 	}
 }

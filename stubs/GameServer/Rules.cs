@@ -423,7 +423,7 @@ namespace GameServer
 		IEnumerable<User> Opponents(User u, int count, bool attack = false)
 		{
 			var pool = m_Players.Values.Where(x => x.id != u.id).Concat(m_Generated.Values)
-				.Where(x => !attack || Enumerable.Range(0, 5).Any(i => GetItem(x, i) != 0 && GetItem(x, i) != 100)).ToList();
+				.Where(x => !attack || Enumerable.Range(0, 5).Select(i => GetItem(x, i)).Any(level => level != 0 && level != 100)).ToList();
 			while (pool.Count < count)
 				pool.Add(Generate(u.level));
 			return pool.OrderBy(x => m_Random.Next()).Take(count);

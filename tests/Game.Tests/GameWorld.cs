@@ -78,6 +78,15 @@ namespace Game.Tests
 			return GameManager.instance.localUser;
 		}
 
+		// A player who has played before: the server holds what change makes of them; logged in again.
+		public static User ReturningPlayer(Action<User> change)
+		{
+			change(server.players[NewPlayer().id]);
+			Start(dataDir);
+			Require(LoggedIn, 30);
+			return GameManager.instance.localUser;
+		}
+
 		// A new Facebook account for the stand-in (FB_STANDIN_USER, its friends in FB_STANDIN_FRIENDS); returns its id.
 		public static string SignIn(string friends = null)
 		{
@@ -137,6 +146,12 @@ namespace Game.Tests
 		public static void ResultAnimationEnded(SpinPayload spin)
 		{
 			typeof(GameManager).GetMethod("OnSpinResultAnimationEnded", c_Any).Invoke(GameManager.instance, new object[] { spin });
+		}
+
+		// A finger down on the object (what a touch sends to a tappable town object).
+		public static void Tap(Component target)
+		{
+			target.SendMessage("OnFingerDown", new FingerDownEvent(), SendMessageOptions.DontRequireReceiver);
 		}
 
 		// A field of the object or of one of its base classes, public or not.

@@ -16,11 +16,6 @@ namespace Game.Tests
 			return town == null ? null : town.GetComponentsInChildren<HoverChangeScale>().FirstOrDefault(m => m.gameObject.activeInHierarchy);
 		}
 
-		static void Tap(Component target)
-		{
-			target.gameObject.SendMessage("OnFingerDown", new FingerDownEvent(), SendMessageOptions.DontRequireReceiver);
-		}
-
 		// Opens a list of the attack HUD with its button, attacks the target's row once its town is up,
 		// and returns the result popup's text.
 		static string AttackFromList(string listButton, User target)
@@ -31,7 +26,7 @@ namespace Game.Tests
 			GameWorld.Field<UnityEngine.UI.Button>(row, "m_RedButton").onClick.Invoke();
 			// The target's town is up when the attack HUD names it.
 			GameWorld.Require(() => GameWorld.Field<UnityEngine.UI.Text>(panel, "m_OpponentUserName").text == target.Name(), 20);
-			Tap(Marker());
+			GameWorld.Tap(Marker());
 			return AttackResult();
 		}
 
@@ -52,7 +47,7 @@ namespace Game.Tests
 			GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack", 20);
 			// The attack HUD opens when the world stops at the attack town.
 			GameWorld.Require(() => GameWorld.Field<Animator>(Object.FindObjectOfType<UI.AttackPanel>(), "m_AttackHudAnimator").GetBool("ShowHud"), 20);
-			Tap(Marker());
+			GameWorld.Tap(Marker());
 
 			string text = AttackResult();
 			var stored = GameWorld.server.players[user.id];

@@ -23,23 +23,10 @@ namespace Game.Tests
 
 		static int today { get { return int.Parse(DateTime.UtcNow.ToString("yyyyMMdd", CultureInfo.InvariantCulture)); } }
 
-		// A player who has played before: the server holds what change makes of them; logged in again.
-		static void ReturningPlayer(Action<User> change)
-		{
-			change(GameWorld.server.players[GameWorld.NewPlayer().id]);
-			GameWorld.Start(GameWorld.dataDir);
-			GameWorld.Require(GameWorld.LoggedIn, 30);
-		}
-
 		static void Click(string path)
 		{
 			GameWorld.Require(() => GameObject.Find(path) != null && GameObject.Find(path).GetComponent<Button>().interactable, 10);
 			GameObject.Find(path).GetComponent<Button>().onClick.Invoke();
-		}
-
-		static void Tap(Component target)
-		{
-			target.SendMessage("OnFingerDown", new FingerDownEvent(), SendMessageOptions.DontRequireReceiver);
 		}
 
 		static string Text(string path)
@@ -52,15 +39,15 @@ namespace Game.Tests
 		[Fact]
 		public void TodaysKeyOpensAPadlockAndTheFifthDayTheStrongBox()
 		{
-			ReturningPlayer(u => u.specialRewardCount = 4);
+			GameWorld.ReturningPlayer(u => u.specialRewardCount = 4);
 			var daily = GameReferences.instance.dailyRewardManager;
 			var padlocks = daily.GetComponentsInChildren<PadlockHover>();
 
 			Click("UIManager/m_MainMenuScreen/m_LotteryButton");
 			GameWorld.Require(() => CameraController.instance.currentState == "DailyReward", 10);
-			Tap(daily.GetComponentInChildren<GeneralPadlockHover>());
+			GameWorld.Tap(daily.GetComponentInChildren<GeneralPadlockHover>());
 			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen == UI.UIManager.Screen.DRP, 10);
-			Tap(padlocks[0]);
+			GameWorld.Tap(padlocks[0]);
 			GameWorld.Require(() => local.lastDailyReward == today, 10);
 
 			Assert.Equal(today, stored.lastDailyReward);
@@ -70,9 +57,9 @@ namespace Game.Tests
 			GameWorld.Require(() => padlocks[0].transform.Find("m_Lock").gameObject.activeSelf, 10);
 			Click("UIManager/m_DailyRewardScreen/m_BackButton");
 			var safeBox = daily.GetComponentInChildren<SafeBoxHover>();
-			Tap(safeBox);
+			GameWorld.Tap(safeBox);
 			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen == UI.UIManager.Screen.DRSBox, 10);
-			Tap(safeBox);
+			GameWorld.Tap(safeBox);
 			GameWorld.Require(() => local.specialRewardCount == 0, 10);
 
 			Assert.Equal(0, stored.specialRewardCount);
@@ -84,16 +71,16 @@ namespace Game.Tests
 		[Fact]
 		public void WithoutAKeyThePadlockShakesAndBuyKeysOffersKeys()
 		{
-			ReturningPlayer(u => u.lastDailyReward = today);
+			GameWorld.ReturningPlayer(u => u.lastDailyReward = today);
 			var daily = GameReferences.instance.dailyRewardManager;
 			var padlock = daily.GetComponentsInChildren<PadlockHover>()[1];
 			int coins = stored.coins;
 
 			Click("UIManager/m_MainMenuScreen/m_LotteryButton");
 			GameWorld.Require(() => CameraController.instance.currentState == "DailyReward", 10);
-			Tap(daily.GetComponentInChildren<GeneralPadlockHover>());
+			GameWorld.Tap(daily.GetComponentInChildren<GeneralPadlockHover>());
 			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen == UI.UIManager.Screen.DRP, 10);
-			Tap(padlock);
+			GameWorld.Tap(padlock);
 
 			Assert.True(padlock.GetComponent<ObjectShake>().shakeIt);
 			Engine.RunFor(3);
@@ -110,7 +97,7 @@ namespace Game.Tests
 		[Fact]
 		public void VideosGiveEnergyUpToTheDaysLimit()
 		{
-			ReturningPlayer(u => { u.isTutorialFinished = true; u.tutorialStep = 9; u.energy = 5; });
+			GameWorld.ReturningPlayer(u => { u.isTutorialFinished = true; u.tutorialStep = 9; u.energy = 5; });
 			GameWorld.Require(() => !CamPathController.running, 20);
 
 			for (int view = 1; view <= Utils.Constants.VideoRewardAmountPerDay; view++)
@@ -132,7 +119,7 @@ namespace Game.Tests
 		[Fact]
 		public void FourStarsAfterACompletedTownRewardTheRating()
 		{
-			ReturningPlayer(u => { u.coins = 1000000; u.item0 = u.item1 = u.item2 = u.item3 = 5; u.item4 = 4; });
+			GameWorld.ReturningPlayer(u => { u.coins = 1000000; u.item0 = u.item1 = u.item2 = u.item3 = 5; u.item4 = 4; });
 			Click("UIManager/m_MainMenuScreen/m_CollectionsButton");
 			GameWorld.Require(() => UI.UIManager.instance.InventoryState(), 10);
 			UI.UIManager.instance.inventoryPanel.GetInventoryItem(4, 4).button.onClick.Invoke();
@@ -184,7 +171,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheStoreShowsTheStoresAnswerAndValidatesAPaidReceipt()
 		{
-			ReturningPlayer(u => { u.isTutorialFinished = true; u.tutorialStep = 9; });
+			GameWorld.ReturningPlayer(u => { u.isTutorialFinished = true; u.tutorialStep = 9; });
 			var title = UI.UIManager.instance.transform.Find("m_PopupController/m_PopupScreenType1/m_PopupTitle").GetComponent<Text>();
 			Click("UIManager/m_HudScreen/m_UserCoinsButton");
 			GameWorld.Require(() => GameObject.Find("StoreManager/m_CoinsGrid").transform.childCount > 0, 10);

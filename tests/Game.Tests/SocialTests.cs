@@ -156,10 +156,7 @@ namespace Game.Tests
 		public void VisitingARivalFromTheLeaderboardShowsTheTownAndComesBack()
 		{
 			// A player past the tutorial (the owner's panel stays shut during it).
-			GameWorld.NewPlayer();
-			Stored().isTutorialFinished = true;
-			GameWorld.Start(GameWorld.dataDir);
-			GameWorld.Require(GameWorld.LoggedIn, 30);
+			GameWorld.ReturningPlayer(u => u.isTutorialFinished = true);
 			LeaderboardManager.instance.Open();
 			GameWorld.Require(() => LeaderboardManager.instance.grid.GetComponentsInChildren<LeaderboardItem>().Length > 1, 10);
 
@@ -211,13 +208,9 @@ namespace Game.Tests
 		[Fact]
 		public void NewsFromTheBattleLogOpenOnLoginAndLaterOnesShowTheBanner()
 		{
-			var user = GameWorld.NewPlayer();
-			var stored = GameWorld.server.players[user.id];
 			// A rival stole from the player while away (the server's own steal entry: type 0, result = coins).
-			stored.battleLog = new List<BattleLog> { new BattleLog { id = 9001, type = 0, result = 5000, userId = "rival", userName = "Robber", time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() } };
-
-			GameWorld.Start(GameWorld.dataDir);
-			GameWorld.Require(GameWorld.LoggedIn, 30);
+			var user = GameWorld.ReturningPlayer(u => u.battleLog = new List<BattleLog> { new BattleLog { id = 9001, type = 0, result = 5000, userId = "rival", userName = "Robber", time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() } });
+			var stored = Stored();
 
 			Assert.True(NewsManager.instance.IsOpened);
 			var item = NewsManager.instance.grid.GetComponentsInChildren<NewItem>()[0];

@@ -9,21 +9,6 @@ namespace Game.Tests
 	// Issue 10's jobs: buy or upgrade a town item, repair, complete a town and move on, the town's art.
 	public class TownTests
 	{
-		// A returning player whose stored items the server holds as given (an attack while away, or
-		// the last buys of a town), logged in again.
-		static void ReturningPlayer(int coins, params int[] items)
-		{
-			User user = GameWorld.server.players[GameWorld.NewPlayer().id];
-			user.coins = coins;
-			user.item0 = items[0];
-			user.item1 = items[1];
-			user.item2 = items[2];
-			user.item3 = items[3];
-			user.item4 = items[4];
-			GameWorld.Start(GameWorld.dataDir);
-			GameWorld.Require(GameWorld.LoggedIn, 30);
-		}
-
 		// The collection (main menu's button) and the button of row item, column column.
 		static void ClickCollectionItem(int item, int column)
 		{
@@ -72,7 +57,8 @@ namespace Game.Tests
 		[Fact]
 		public void RepairingADamagedItemRestoresItsLevel()
 		{
-			ReturningPlayer(10000, -2, 0, 0, 0, 0);
+			// An attack while away damaged the first item.
+			GameWorld.ReturningPlayer(u => { u.coins = 10000; u.item0 = -2; });
 			int price = Town.TownManager.instance.PriceForItem(0, -2);
 
 			ClickCollectionItem(0, 1);
@@ -84,7 +70,8 @@ namespace Game.Tests
 		[Fact]
 		public void CompletingATownMovesToTheNextEraWithItsPrices()
 		{
-			ReturningPlayer(1000000, 5, 5, 5, 5, 4);
+			// The town's last buy is left.
+			GameWorld.ReturningPlayer(u => { u.coins = 1000000; u.item0 = u.item1 = u.item2 = u.item3 = 5; u.item4 = 4; });
 
 			ClickCollectionItem(4, 4);
 			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen == UI.UIManager.Screen.TownCompleted, 20);

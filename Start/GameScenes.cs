@@ -176,7 +176,7 @@ namespace Host
 			GameObject marker = Scenes.Prefab("AttackMarker");
 			marker.AddComponent<SpriteRenderer>();
 			Set(markers, "m_itemSpritePrefab", marker);
-			Set(markers, "m_AttackSprites", Sprites("attackMarker", global::Town.Town.c_ItemsInTown));
+			Set(markers, "m_AttackSprites", Assets<Sprite>("attackMarker", global::Town.Town.c_ItemsInTown));
 			Set(markers, "m_AttackSpritesPosX", new float[global::Town.Town.c_ItemsInTown]);
 			Set(markers, "m_AttackSpritesPosY", new float[global::Town.Town.c_ItemsInTown]);
 			Set(markers, "m_AttackSpritesPosZ", new float[global::Town.Town.c_ItemsInTown]);
@@ -296,8 +296,8 @@ namespace Host
 			// Its two grids of tiles (the field's type, LayoutGroup, is abstract).
 			Set(store, "m_CoinsGrid", Child(store.gameObject, "m_CoinsGrid").AddComponent<UnityEngine.UI.GridLayoutGroup>());
 			Set(store, "m_SpinsGrid", Child(store.gameObject, "m_SpinsGrid").AddComponent<UnityEngine.UI.GridLayoutGroup>());
-			Set(store, "m_coinsImages", Sprites("coins", 5));
-			Set(store, "m_spinsImages", Sprites("spins", 5));
+			Set(store, "m_coinsImages", Assets<Sprite>("coins", 5));
+			Set(store, "m_spinsImages", Assets<Sprite>("spins", 5));
 		}
 
 		static void SetUpCollection()
@@ -344,7 +344,7 @@ namespace Host
 		{
 			// The avatars to pick from (GameManager.avatarList; the count is not in the code: six) and
 			// the profile's three shield icons (ProfileManager.Open shows one per shield, up to three).
-			UnityEngine.Object.FindObjectOfType<GameManager>().avatarList.avatars.AddRange(Sprites("avatar", 6));
+			UnityEngine.Object.FindObjectOfType<GameManager>().avatarList.avatars.AddRange(Assets<Sprite>("avatar", 6));
 			var profile = UnityEngine.Object.FindObjectOfType<ProfileManager>();
 			var shields = new UnityEngine.UI.Image[3];
 			for (int i = 0; i < shields.Length; i++)
@@ -363,22 +363,17 @@ namespace Host
 			sky.hoursPerDay = 24f;
 			sky.dawnTimeOffset = 3f;
 			// The animated texture's frames (none would leave TextureSwapAnimator idle).
-			var frames = new Texture2D[4];
-			for (int i = 0; i < frames.Length; i++)
-			{
-				frames[i] = Resources.Load<Texture2D>("frame" + i);
-			}
-			UnityEngine.Object.FindObjectOfType<TextureSwapAnimator>().texturesToShow = frames;
+			UnityEngine.Object.FindObjectOfType<TextureSwapAnimator>().texturesToShow = Assets<Texture2D>("frame", 4);
 		}
 
-		static Sprite[] Sprites(string name, int count)
+		static T[] Assets<T>(string name, int count) where T : UnityEngine.Object
 		{
-			var sprites = new Sprite[count];
+			var assets = new T[count];
 			for (int i = 0; i < count; i++)
 			{
-				sprites[i] = Resources.Load<Sprite>(name + i);
+				assets[i] = Resources.Load<T>(name + i);
 			}
-			return sprites;
+			return assets;
 		}
 
 		static GameObject Child(GameObject parent, string name)

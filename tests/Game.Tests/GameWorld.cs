@@ -78,10 +78,11 @@ namespace Game.Tests
 			return GameManager.instance.localUser;
 		}
 
-		// A player who has played before: the server holds what change makes of them; logged in again.
-		public static User ReturningPlayer(Action<User> change)
+		// A player who has played before (a new one, or the given one): the server holds what change
+		// makes of them; logged in again.
+		public static User ReturningPlayer(Action<User> change, User user = null)
 		{
-			change(server.players[NewPlayer().id]);
+			change(server.players[(user ?? NewPlayer()).id]);
 			Start(dataDir);
 			Require(LoggedIn, 30);
 			return GameManager.instance.localUser;
@@ -115,11 +116,11 @@ namespace Game.Tests
 				&& !UI.UIManager.instance.loadingScreen.gameObject.activeSelf;
 		}
 
-		// A new player whose stored state has finished the tutorial (so spins reach every slot), with
-		// the energy for them (as the server's energy cheat sets it).
-		public static User Raider()
+		// A new player (or the given one) whose stored state has finished the tutorial (so spins reach
+		// every slot), with the energy for them (as the server's energy cheat sets it).
+		public static User Raider(User user = null)
 		{
-			var user = NewPlayer();
+			user = user ?? NewPlayer();
 			server.players[user.id].isTutorialFinished = true;
 			server.players[user.id].energy = 500;
 			return user;

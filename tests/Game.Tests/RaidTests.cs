@@ -93,9 +93,7 @@ namespace Game.Tests
 				var friend = GameWorld.server.players[GameWorld.FacebookPlayer().id];
 				friend.item0 = friend.item1 = 3;
 				GameWorld.SignIn(friendSocialId);
-				var user = GameWorld.FacebookPlayer();
-				GameWorld.server.players[user.id].isTutorialFinished = true;
-				GameWorld.server.players[user.id].energy = 500;
+				var user = GameWorld.Raider(GameWorld.FacebookPlayer());
 				var spin = GameWorld.SpinUntil(6, t => t.id != friend.id);
 				GameWorld.ResultAnimationEnded(spin);
 				GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack" && Manager.AttackManager.instance.FriendsInfo != null, 20);

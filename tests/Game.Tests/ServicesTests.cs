@@ -16,11 +16,7 @@ namespace Game.Tests
 		// The player past the tutorial (set in the server's store), logged in again on the same data.
 		static User PastTheTutorial(User user)
 		{
-			GameWorld.server.players[user.id].tutorialStep = 8;
-			GameWorld.server.players[user.id].isTutorialFinished = true;
-			GameWorld.Start(GameWorld.dataDir);
-			GameWorld.Require(GameWorld.LoggedIn, 30);
-			return GameManager.instance.localUser;
+			return GameWorld.ReturningPlayer(u => { u.tutorialStep = 8; u.isTutorialFinished = true; }, user);
 		}
 
 		[Fact]

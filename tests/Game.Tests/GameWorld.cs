@@ -149,6 +149,14 @@ namespace Game.Tests
 			typeof(GameManager).GetMethod("OnSpinResultAnimationEnded", c_Any).Invoke(GameManager.instance, new object[] { spin });
 		}
 
+		// The steal HUD's button whose town holds target 0, the richest, once its buttons are up (when
+		// the world stops at the steal towns).
+		public static UnityEngine.UI.Button RichestStealButton(UI.StealPanel panel)
+		{
+			Require(() => Field<Animator>(panel, "m_StealHudAnimator").GetBool("ShowHud"), 20);
+			return Field<UnityEngine.UI.Button>(panel, "m_Target" + (Array.IndexOf(UI.StealPanel.places, 0) + 1));
+		}
+
 		// A finger down on the object (what a touch sends to a tappable town object).
 		public static void Tap(Component target)
 		{

@@ -122,10 +122,7 @@ namespace Game.Tests
 			var panel = Object.FindObjectOfType<UI.StealPanel>();
 			// The steal HUD is up when it names the richest target.
 			GameWorld.Require(() => GameWorld.Field<UnityEngine.UI.Text>(panel, "m_LordName").text == spin.targets[0].Name(), 20);
-			// Its buttons come up when the world stops at the steal towns.
-			GameWorld.Require(() => GameWorld.Field<Animator>(panel, "m_StealHudAnimator").GetBool("ShowHud"), 20);
-			// The button whose town holds target 0, the richest.
-			var button = GameWorld.Field<UnityEngine.UI.Button>(panel, "m_Target" + (System.Array.IndexOf(UI.StealPanel.places, 0) + 1));
+			var button = GameWorld.RichestStealButton(panel);
 			User fatCat = null;
 			UI.UIManager.OnNewFatCatReceived += u => fatCat = u;
 			button.onClick.Invoke();

@@ -83,10 +83,7 @@ namespace Game.Tests
 		{
 			GameWorld.Raider();
 			GameWorld.ResultAnimationEnded(GameWorld.SpinUntil(7));
-			var panel = UnityEngine.Object.FindObjectOfType<UI.StealPanel>();
-			GameWorld.Require(() => GameWorld.Field<Animator>(panel, "m_StealHudAnimator").GetBool("ShowHud"), 20);
-			// The button whose town holds target 0, the richest.
-			GameWorld.Field<UnityEngine.UI.Button>(panel, "m_Target" + (Array.IndexOf(UI.StealPanel.places, 0) + 1)).onClick.Invoke();
+			GameWorld.RichestStealButton(UnityEngine.Object.FindObjectOfType<UI.StealPanel>()).onClick.Invoke();
 
 			var reported = NPBinding.GameServices.reportedProgress;
 			GameWorld.Require(() => reported.ContainsKey("TopCatJudge"), 30);

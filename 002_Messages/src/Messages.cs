@@ -374,11 +374,12 @@ namespace Messages {
     public global::Messages.User stealMain;
     /// <summary>
     /// protobuf-net does not write a member whose value equals its default, and a field absent on
-    /// the wire keeps the initializer, so 1 arrives as 1 even when never sent. Changing this
-    /// initializer without matching the peer shifts what an omitted value means.
+    /// the wire keeps the initializer, so the initializer is that default: 0 is left out and
+    /// arrives as 0. Changing this initializer without matching the peer shifts what an omitted
+    /// value means.
     /// </summary>
     [ProtoBuf.ProtoMember(4)]
-    public int userSelection = 1;
+    public int userSelection = default(int);
     [ProtoBuf.ProtoMember(5)]
     public string version = "";
     [ProtoBuf.ProtoMember(6, OverwriteList=true)]

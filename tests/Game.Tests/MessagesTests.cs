@@ -75,6 +75,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AZeroUserSelectionArrivesAsZero()
+		{
+			// The steal's user selection 0 is left out on the wire; the reader must not put another value in its place.
+			var back = Read<StealPayload>(s_Precompiled, Write(s_Precompiled, new StealPayload { userSelection = 0, selection = 2 }));
+			Assert.Equal(0, back.userSelection);
+			Assert.Equal(2, back.selection);
+		}
+
+		[Fact]
 		public void UnknownFieldsAreSkipped()
 		{
 			// Field 99 (varint 5) before coins = 7: the reader skips what it does not know.

@@ -24,8 +24,8 @@ public class Whitelist : Singleton<Whitelist>, ICanvasRaycastFilter
     public List<GraphicRaycaster> graphicRaycasters = new List<GraphicRaycaster>();
 
     /// <summary>
-    /// Called by the UI raycaster per canvas element. It returns false to block, so a returned true
-    /// from Block means the element stays hittable while false hides it.
+    /// Called by the UI raycaster per canvas element. It returns false to block, so an element stays
+    /// hittable only where Block returns false.
     /// </summary>
     public Boolean IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
     {
@@ -35,7 +35,7 @@ public class Whitelist : Singleton<Whitelist>, ICanvasRaycastFilter
         }
         bool block = Block(sp, eventCamera);
 
-        return block;
+        return !block;
     }
 
     public bool use

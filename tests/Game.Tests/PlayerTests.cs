@@ -126,7 +126,21 @@ namespace Game.Tests
 
 			Assert.True(GameManager.instance.localUser.isTutorialFinished);
 			Assert.False(Whitelist.instance.use);
+			Assert.True(Whitelist.instance.IsRaycastLocationValid(Vector2.zero, null));
 			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen == UI.UIManager.Screen.FBPerks, 10);
+		}
+
+		// The tutorial's first step lets the UI take a touch on the spin button only (the canvas
+		// filter that the UI raycaster asks).
+		[Fact]
+		public void TutorialsFirstStepTakesTouchesOnlyOnTheSpinButton()
+		{
+			GameWorld.NewPlayer();
+			Vector2 spin = GameReferences.instance.spinnerButton.position;
+
+			Assert.True(Whitelist.instance.use);
+			Assert.True(Whitelist.instance.IsRaycastLocationValid(spin, null));
+			Assert.False(Whitelist.instance.IsRaycastLocationValid(spin + new Vector2(300f, 0f), null));
 		}
 
 		[Fact]

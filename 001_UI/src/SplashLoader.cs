@@ -23,7 +23,7 @@ public class SplashLoader : BaseBehaviour
 	[Tooltip ("Load version file from resources instead of WWW (URI)")]
 	[SerializeField] private bool m_LoadFromResource = false;
 
-	[Tooltip ("Version file URI. Will get WWW.EscapeURL'd")]
+	[Tooltip ("Version file URI")]
 	[SerializeField] private string m_Uri;
 
 	[Tooltip ("Path to the version file (available to Resources.Load)")]
@@ -100,7 +100,7 @@ public class SplashLoader : BaseBehaviour
 		}
 		else
 		{
-			WWW www = new WWW (WWW.EscapeURL(m_Uri));
+			WWW www = new WWW (m_Uri);
 			yield return www;
 
 			if(!string.IsNullOrEmpty (www.error)) 

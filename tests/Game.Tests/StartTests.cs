@@ -1,3 +1,6 @@
+using System.Net;
+using System.Reflection;
+using System.Text;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -30,6 +33,31 @@ namespace Game.Tests
 
 			Assert.Equal(id, GameManager.instance.localUser.id);
 			Assert.Equal(players, GameWorld.server.players.Count);
+		}
+
+		// A splash whose version file is not shipped reads it from its full address (here a web host
+		// on this machine serving the shipped file) and loads the game scene.
+		[Fact]
+		public void SplashReadsTheVersionFileFromItsAddress()
+		{
+			var host = new HttpListener();
+			host.Prefixes.Add("http://localhost:1509/");
+			host.Start();
+			try
+			{
+				byte[] file = Encoding.UTF8.GetBytes(Resources.Load<TextAsset>("versions").text);
+				host.GetContextAsync().ContinueWith(t => { t.Result.Response.Close(file, false); });
+				GameWorld.Start();
+				var splash = Object.FindObjectOfType<SplashLoader>();
+				typeof(SplashLoader).GetField("m_LoadFromResource", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(splash, false);
+				typeof(SplashLoader).GetField("m_Uri", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(splash, "http://localhost:1509/versions.txt");
+
+				GameWorld.Require(() => Object.FindObjectOfType<Loader>() != null, 20);
+			}
+			finally
+			{
+				host.Close();
+			}
 		}
 
 		// The login's popup for each kind of server error; a retry once the server is back logs in

@@ -36,8 +36,8 @@ namespace Core
 
         public static void Encrypt(string fileIn, string fileOut, string password)
         {
-            var fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read);
-            var fsOut = new FileStream(fileOut, FileMode.Create, FileAccess.Write);
+            using var fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read);
+            using var fsOut = new FileStream(fileOut, FileMode.Create, FileAccess.Write);
             var pdb = new Rfc2898DeriveBytes(password, s_Salt);
             var alg = Rijndael.Create();
             alg.Key = pdb.GetBytes(32);
@@ -87,8 +87,8 @@ namespace Core
 
         public static void Decrypt(string fileIn, string fileOut, string password)
         {
-            var fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read);
-            var fsOut = new FileStream(fileOut, FileMode.Create, FileAccess.Write);
+            using var fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read);
+            using var fsOut = new FileStream(fileOut, FileMode.Create, FileAccess.Write);
             var pdb = new Rfc2898DeriveBytes(password, s_Salt);
             var alg = Rijndael.Create();
             alg.Key = pdb.GetBytes(32);

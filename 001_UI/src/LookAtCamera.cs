@@ -14,11 +14,13 @@ public class LookAtCamera : MonoBehaviour
             cameraToLookAt = Camera.main;
         }
 
-        // The anchor stays where this object was at Awake. The sprite is aimed at the anchor
-        // offset against the camera's facing, so it lies parallel to the camera's view plane.
+        // The anchor is a child at this object's position, so it moves and is destroyed with it.
+        // The sprite is aimed at the anchor offset against the camera's facing, so it lies
+        // parallel to the camera's view plane.
         myContainer = new GameObject();
         myContainer.name = "GRP_" + gameObject.gameObject.name;
         myContainer.transform.position = base.gameObject.transform.position;
+        myContainer.transform.SetParent(transform);
     }
 
     private void Update()

@@ -97,5 +97,18 @@ namespace Game.Tests
 			Assert.Equal("town_platform", platform.name);
 			Assert.Contains(platform, Object.FindObjectsOfType<Town.Town>().Select(t => t.transform.Find("platform").GetComponent<MeshRenderer>().material.mainTexture));
 		}
+
+		// A sprite turned to the camera that moves, as a label following a character, stays
+		// parallel to the camera's view plane.
+		[Fact]
+		public void AMovingSpriteStaysTurnedToTheCamera()
+		{
+			GameWorld.OpenNewGame();
+			var sprite = Object.FindObjectOfType<LookAtCamera>();
+			sprite.transform.position += new Vector3(10f, 5f, 0f);
+			UnityEngine.StandIn.Engine.Step(1f / 30f);
+
+			Assert.InRange(Vector3.Angle(sprite.transform.forward, Camera.main.transform.rotation * Vector3.back), 0f, 0.1f);
+		}
 	}
 }

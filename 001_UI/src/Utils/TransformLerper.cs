@@ -63,9 +63,9 @@ public class TransformLerper<T> : IEnumerator, IEnumerator<TransformLerper<T>> w
 			return true;
 		}
 		
-		float finalRatio = TValue;
-		
 		m_CurrentLerpTime = m_LerpTime;
+		
+		float finalRatio = TValue;
 		
 		if(m_IsRectTransform){
 			RectTransform temp = m_TransformToLerp as RectTransform;

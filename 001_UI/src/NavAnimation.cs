@@ -24,9 +24,10 @@ public class NavAnimation : NavigatorBehaviour
 		int hash = Animator.StringToHash (string.IsNullOrEmpty (m_LayerName) ? m_StateName : (m_LayerName + '.' + m_StateName));
 		m_Animator.Play (hash);
 
-		// Clip info is read in the same frame as Play, so it may still describe the clip that was
-		// playing before.
-		AnimatorClipInfo[] clipInfo = m_Animator.GetCurrentAnimatorClipInfo (m_Animator.GetLayerIndex (m_LayerName));
+		// Play takes effect on the Animator's next update, so the clip info is read a frame later;
+		// without a layer name the state is on the base layer (0).
+		yield return null;
+		AnimatorClipInfo[] clipInfo = m_Animator.GetCurrentAnimatorClipInfo (string.IsNullOrEmpty (m_LayerName) ? 0 : m_Animator.GetLayerIndex (m_LayerName));
 
 		float time = 0.0f;
 		for (int i = 0; i < clipInfo.Length; ++i) {

@@ -20,14 +20,16 @@ public class BannerManager : Singleton<BannerManager>
     private Image m_Image;
 
     private ITween<float> m_LastTween;
+    private ITween<float> m_FadeOutTween;
 
     public void Show(List<BattleLog> news)
     {
         if (m_LastTween != null)
         {
-            // Stopping the previous tween keeps an older fade from fighting the new one over the
-            // same alpha.
+            // Stopping the previous tweens (the fade-in and the fade-out chained to it) keeps an
+            // older fade from fighting the new one over the same alpha.
             m_LastTween.stop(false);
+            m_FadeOutTween.stop(false);
         }
 
         // news must hold at least one entry; only the first is shown.
@@ -62,11 +64,12 @@ public class BannerManager : Singleton<BannerManager>
         }
 
         // The banner fades in over 2 seconds, waits 3.5 seconds, then fades out over 1 second.
+        m_FadeOutTween = PropertyTweens.floatPropertyTo(m_CanvasGroup, "alpha", 0, 1)
+            .setDelay(3.5f)
+                .setEaseType(EaseType.ExpoIn);
         m_LastTween = PropertyTweens.floatPropertyTo(m_CanvasGroup, "alpha", 1, 2)
             .setEaseType(EaseType.ExpoOut)
-                .setNextTween(PropertyTweens.floatPropertyTo(m_CanvasGroup, "alpha", 0, 1)
-                    .setDelay(3.5f)
-                        .setEaseType(EaseType.ExpoIn));
+                .setNextTween(m_FadeOutTween);
 
         m_LastTween.start();
     }

@@ -214,6 +214,8 @@ public class OnboardingManager : Singleton<OnboardingManager>
 		{
 			Whitelist.instance.use = false;
 
+			CancelInvoke("ShowLogo");
+
 			ShowLogo(false);
 
 			StopTap();

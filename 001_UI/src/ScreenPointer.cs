@@ -41,8 +41,9 @@ public class ScreenPointer : MonoBehaviour
         if (m_Follow && cam)
         {
             // compute position in world and project into screen space
-            Vector3 worldPos = m_Follow.position;
+            Vector3 worldPos = m_Follow.position + m_WorldOffset;
             Vector3 screenPos = RectTransformUtility.WorldToScreenPoint(cam, worldPos);
+            screenPos += m_ScreenOffset;
 
             // handle screen space overlay (canvas has no camera)
             Vector2 canvasPos = Vector2.zero;

@@ -45,6 +45,7 @@ namespace UI
             Debug.Log("Cheating adding energy in=" + url);
             WWW www = new WWW(url);
             yield return www;
+            www.Dispose();
         }
     }
 }

@@ -56,6 +56,7 @@ namespace Utils {
         Debug.LogError("GetPicture Failed");
                 if (callback != null) callback(null);
             }
+      www.Dispose();
     }
 
     public static string GetDevicePlatform () {

@@ -35,7 +35,7 @@ namespace Navigation
 
 		}
 
-		private List<StatesHash> m_RuntimeHashes = null;
+		private List<StatesHash> m_RuntimeHashes = new List<StatesHash>();
 
 		private void Awake() 
 		{

@@ -90,6 +90,22 @@ namespace Game.Tests
 			var title = GameObject.Find("UIManager/m_PurchasePopup/m_TitlePopup").GetComponent<TMPro.TextMeshProUGUI>();
 			GameWorld.Require(() => title.text != "", 10);
 			Assert.Equal(Language.Get("IAP_KEYS_POPUP_TITLE"), title.text);
+
+			// Buy tapped again while the popup closes: the store is asked once (and declines).
+			var output = Console.Out;
+			var log = new StringWriter();
+			Console.SetOut(log);
+			try
+			{
+				Click("UIManager/m_PurchasePopup/m_BuyButton");
+				Click("UIManager/m_PurchasePopup/m_BuyButton");
+				Engine.RunFor(2);
+			}
+			finally
+			{
+				Console.SetOut(output);
+			}
+			Assert.Single(log.ToString().Split('\n'), line => line.EndsWith(" declined"));
 		}
 
 		// Low on energy after the tutorial: three videos a day give energy (/rewards/video); the

@@ -159,13 +159,16 @@ namespace UI {
 		}
 
 		/// <summary>
-		/// Stops the timer first so it cannot call Close again while the close tween runs.
+		/// Stops the timer and drops the buttons' listeners first so neither the timer nor another
+		/// tap can close again while the close tween runs; the next open adds them back.
 		/// </summary>
 		private void ClosePopup(UnityAction callback) {
 			if(m_TimerCoroutine != null) {
 				StopCoroutine(m_TimerCoroutine);
 			}
 			m_TimerCoroutine = null;
+			m_BuyButton.onClick.RemoveAllListeners();
+			m_CloseButton.onClick.RemoveAllListeners();
 
 			AudioController.Play("sfxBtnClick");
 			m_WindowTransform.ZKlocalScaleTo(m_InitSize, .3f).setEaseType(EaseType.BackIn).setCompletionHandler(

@@ -128,6 +128,22 @@ namespace Game.Tests
 			Click(k_Video + "m_VideoRwardButton");
 			Assert.Equal(Language.Get("VIDEO_REWARD_POPUP_NOSPINS_TEXT"), Text(k_Video + "m_VideoRewardPopupPanel/m_DescriptionText"));
 			Assert.Equal(Language.Get("OK_BUTTON"), Text(k_Video + "m_VideoRewardPopupPanel/m_GetVideoButton/label"));
+
+			// A cool-down that ends while the popup is open; a later one counts down again.
+			var popup = GameObject.Find(k_Video + "m_VideoRewardPopupPanel");
+			Click(k_Video + "m_VideoRewardPopupPanel/m_CloseButton");
+			GameWorld.Require(() => !popup.activeSelf, 5);
+			PlayerPrefs.SetString("vrSysNow", DateTime.Now.AddMilliseconds(1000 - Utils.Constants.VideoRewardCooldownMiliSeconds).ToBinary().ToString());
+			Click(k_Video + "m_VideoRwardButton");
+			System.Threading.Thread.Sleep(1500);
+			GameWorld.Require(() => Text(k_Video + "m_VideoRewardPopupPanel/m_GetVideoButton/label") == Language.Get("VIDEO_REWARD_POPUP_BUTTON"), 5);
+			string ended = popup.transform.Find("m_CooldownText").GetComponent<Text>().text;
+			Click(k_Video + "m_VideoRewardPopupPanel/m_CloseButton");
+			GameWorld.Require(() => !popup.activeSelf, 5);
+			PlayerPrefs.SetString("vrSysNow", DateTime.Now.ToBinary().ToString());
+			Click(k_Video + "m_VideoRwardButton");
+			Engine.RunFor(2);
+			Assert.NotEqual(ended, Text(k_Video + "m_VideoRewardPopupPanel/m_CooldownText"));
 		}
 
 		// A completed town, with the server's rate prompt on: four stars reward the rating

@@ -118,6 +118,7 @@ namespace UI {
 				yield return new WaitForSeconds(1f);
 				if( ended ) {
 					m_RemainingTime.gameObject.SetActive(false);
+					m_RemainingTimeCourutine = null;
 					break;
 				}
 			}

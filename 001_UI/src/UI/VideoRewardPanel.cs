@@ -65,8 +65,9 @@ namespace UI {
         }
 
         /// <summary>
-        /// The coroutine enumerator is created once and reused. StopCoroutine in ClosePopup needs
-        /// the same instance that CoolDownText started.
+        /// The coroutine enumerator is created once and reused until the cooldown ends, which
+        /// replaces it with a fresh one. StopCoroutine in ClosePopup needs the same instance that
+        /// CoolDownText started.
         /// </summary>
         void Init()
         {
@@ -147,6 +148,7 @@ namespace UI {
                 yield return new WaitForSeconds(1);
                 if (ended)
                 {
+                    m_CoolDownUpdateCourutine = UpdateCooldownText();
                     CoolDownText();
                     break;
                 }

@@ -248,7 +248,8 @@ namespace UI
                WWW.EscapeURL("Device: " + Utils.Util.GetDevicePlatform() + "\n") +
                WWW.EscapeURL("Date: " + System.DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + "\n");
 
-            Utils.Util.OpenUrl(email);
+            // EscapeURL writes spaces as '+', which mail clients show as is; mailto takes %20.
+            Utils.Util.OpenUrl(email.Replace("+", "%20"));
 
             SendMetric("SendFeedback", m_NumStarSelected + 1);
 

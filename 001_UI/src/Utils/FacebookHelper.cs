@@ -820,9 +820,9 @@ namespace Utils
 				{
 					m_InviteCallback(false, null);
 				}
+				return;
 			}
 
-			// The result is still parsed after an error has been reported above.
 			if (result.ResultDictionary != null)
 			{
 				if (result.ResultDictionary.ContainsKey("to"))

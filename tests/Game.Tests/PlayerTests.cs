@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Messages;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -158,6 +159,9 @@ namespace Game.Tests
 			GameWorld.Require(() => CameraController.instance.currentState == "DailyReward", 10);
 			GameWorld.Field<Button>(menu, "m_PlayButton").onClick.Invoke();
 			GameWorld.Require(() => CameraController.instance.currentState == "Wheel", 10);
+			// Hidden and shown again on the way, the menu's coins label is still fed once.
+			var coins = (Delegate)typeof(UI.UIManager).GetField("OnUserCoinsChanged", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			Assert.Single(coins.GetInvocationList(), d => d.Target == (object)menu && d.Method.Name == "UpdateUserCoins");
 			Keys.Release(KeyCode.Escape);
 			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen == UI.UIManager.Screen.PopUp, 2);
 			GameWorld.Field<Button>(UnityEngine.Object.FindObjectOfType<UI.PopupScreen>(), "m_ConfirmButton").onClick.Invoke();

@@ -93,7 +93,9 @@ namespace UI
             m_InviteFriendsButton.onClick.AddListener(InviteFriendsButtonClicked);
             m_OptionsButton.onClick.AddListener(OptionsButtonClicked);
 
-            // Subscribed on each enable but unsubscribed only in OnDestroy.
+            // Subscribed on each enable but unsubscribed only in OnDestroy; the earlier
+            // subscription is dropped first, so it is held once.
+            UIManager.OnUserCoinsChanged -= UserCoinsChanged;
             UIManager.OnUserCoinsChanged += UserCoinsChanged;
         }        
 

@@ -57,7 +57,7 @@ namespace UI
 
         /// <summary>
         /// Subscriptions are made on enable but only removed in OnDestroy. A disabled object keeps
-        /// receiving updates.
+        /// receiving updates; each enable drops its earlier subscription first, so it is held once.
         /// </summary>
         protected override void OnEnable()
         {
@@ -65,21 +65,27 @@ namespace UI
 
             if (m_UserCoinsText != null)
             {
+                UIManager.OnUserCoinsChanged -= UpdateUserCoins;
                 UIManager.OnUserCoinsChanged += UpdateUserCoins;
             }
 
             if (m_UserLevelText != null)
             {
+                UIManager.OnUserLevelChanged -= UpdateUserLevel;
                 UIManager.OnUserLevelChanged += UpdateUserLevel;
             }
 
             if (m_UserEnergyText != null)
             {
+                UIManager.OnUserRollsChanged -= UpdateEnergy;
                 UIManager.OnUserRollsChanged += UpdateEnergy;
             }
 
             if (m_UserEnergyText != null)
+            {
+                Wheel.OnSpinStart -= SpinStart;
                 Wheel.OnSpinStart += SpinStart;
+            }
         }
 
         /// <summary>

@@ -179,8 +179,9 @@ public class GameServicesManager : Core.Singleton<GameServicesManager>
                     Debug.Log("Sign-In Successfully");
                     Debug.Log("Local User Details : " + NPBinding.GameServices.LocalUser.ToString());
                     PlayerPrefs.SetInt(s_AutoLogKey, 0);
-                    // Loads cached percentages only after a successful sign-in, because
-                    // incremental achievements in ReportProgressWithGlobalID add onto them.
+                    // Loads cached percentages after a successful sign-in (or below, when already
+                    // signed in), because incremental achievements in ReportProgressWithGlobalID
+                    // add onto them.
                     LoadAchievements();
                 }
                 else
@@ -195,9 +196,17 @@ public class GameServicesManager : Core.Singleton<GameServicesManager>
                 }
             });
         }
-        else if (callback != null)
+        else
         {
-            callback(isAuthenticated);
+            if (isAuthenticated)
+            {
+                LoadAchievements();
+            }
+
+            if (callback != null)
+            {
+                callback(isAuthenticated);
+            }
         }
     }
 
@@ -259,8 +268,8 @@ public class GameServicesManager : Core.Singleton<GameServicesManager>
                 for (int _iter = 0; _iter < _count; _iter++)
                 {
                     Debug.Log(string.Format("[Index {0}]: {1}", _iter, achievements[_iter]));
-                    // Add throws if the service returns the same id twice.
-                    m_AchievementsPercentage.Add(achievements[_iter].GlobalIdentifier, achievements[_iter].PercentageCompleted);
+                    // Set, not added: a report made before the load returned has already stored the id.
+                    m_AchievementsPercentage[achievements[_iter].GlobalIdentifier] = achievements[_iter].PercentageCompleted;
                 }
             }
         });

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using Messages;
 using UI;
 using UnityEngine;
@@ -121,14 +122,19 @@ namespace Game.Tests
 			// The player has bought more than anyone else (one xp per buy).
 			int xp = GameWorld.server.players.Values.Max(p => p.xp) + 1;
 			Stored().xp = xp;
+			// The scene's first-rank badge; opened twice before the ranking arrives, the rows are set twice.
+			typeof(LeaderboardManager).GetField("m_RankBadges", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(LeaderboardManager.instance, new[] { new GameObject("badge1") });
 
 			LeaderboardManager.instance.Open();
+			LeaderboardManager.instance.Open();
 			GameWorld.Require(() => LeaderboardManager.instance.grid.GetComponentsInChildren<LeaderboardItem>().Length > 1, 10);
+			Engine.RunFor(1);
 
 			var rows = LeaderboardManager.instance.grid.GetComponentsInChildren<LeaderboardItem>();
 			Assert.Equal(Math.Min(LeaderboardManager.c_MaxNumberOfItems, GameWorld.server.players.Count + GameWorld.server.generated.Count), rows.Length);
 			Assert.Equal("1", GameWorld.Field<TMPro.TextMeshProUGUI>(rows[0], "m_Rank").text);
 			Assert.Equal(Utils.Formater.ToCurrency(xp), GameWorld.Field<TMPro.TextMeshProUGUI>(rows[0], "m_Points").text);
+			Assert.Single(rows[0].transform.Cast<Transform>(), t => t.name == "badge1(Clone)");
 			// The player's own row is the one that cannot be visited.
 			Assert.False(rows[0].GetComponent<Button>().interactable);
 			Assert.True(rows.Skip(1).All(r => r.GetComponent<Button>().interactable));

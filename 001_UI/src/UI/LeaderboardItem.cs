@@ -17,6 +17,7 @@ namespace UI
 		[SerializeField] TextMeshProUGUI m_Rank;
 		[SerializeField] TextMeshProUGUI m_Points;
 		Button m_Button;
+		GameObject m_Badge;
 
 		void Awake()
 		{
@@ -26,12 +27,18 @@ namespace UI
 		public void Set(int rank, string name, int points, string socialId, User user)
 		{
 			// Rank is 1-based, so rank 1 takes badge index 0; ranks past the badge array get no
-			// badge, and a rank of 0 or less would index out of range.
+			// badge, and a rank of 0 or less would index out of range. A reused row drops the badge
+			// of its previous rank first.
+			if (m_Badge != null)
+			{
+				Destroy(m_Badge);
+			}
 			if (rank - 1 < LeaderboardManager.instance.rankBadges.Length)
 			{
 				GameObject badge = (GameObject)Instantiate(LeaderboardManager.instance.rankBadges[rank - 1]);
 				badge.transform.SetParent(transform);
 				badge.transform.SetSiblingIndex(1);
+				m_Badge = badge;
 			}
 
 			m_UserName.text = name;

@@ -84,8 +84,8 @@ namespace UI
                 if (m_FrameImage != null)
                 {
                     m_FrameImage.sprite = m_BestValueFrameSprite;
-                    // Color takes 0..1 channels, so components above 1 are not on a 0..255 scale.
-                    m_FrameImage.color = data.type.Equals(StoreProductType.coins.ToString()) ? new Color(0f, 128f, 255f) : new Color(255f, 0f, 237);
+                    // Color takes 0..1 channels, so the 0..255 values are given as fractions of 255.
+                    m_FrameImage.color = data.type.Equals(StoreProductType.coins.ToString()) ? new Color(0f, 128f / 255f, 1f) : new Color(1f, 0f, 237f / 255f);
                 }
             }
 

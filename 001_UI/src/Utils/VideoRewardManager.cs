@@ -171,7 +171,7 @@ namespace Utils
                     // cooldown, even though this check runs often.
                     if (!PlayerPrefs.HasKey(c_PrefKeyNofif))
                     {
-                        NotificationsManager.instance.Schedule(defaultInSec, Language.Get("VIDEO_REWARD_NOTIFICATION"), "icon.png", "sound.wav");
+                        NotificationsManager.instance.Schedule(defaultInSec - diffInSec, Language.Get("VIDEO_REWARD_NOTIFICATION"), "icon.png", "sound.wav");
                         PlayerPrefs.SetInt(c_PrefKeyNofif, 1);
                     }
                     return false;

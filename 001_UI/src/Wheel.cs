@@ -191,6 +191,12 @@ public class Wheel : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHan
 
 	void IEndDragHandler.OnEndDrag(PointerEventData eventData)
 	{
+		// A drag that OnBeginDrag refused, or one already submitted, has no gesture to submit.
+		if (!m_Dragging)
+		{
+			return;
+		}
+
 		Submit();
 	}
 
@@ -200,6 +206,8 @@ public class Wheel : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHan
         if (Client.instance.maintenance)
         {
             UIManager.instance.ShowBasicPopUp(Language.Get("MAINT_TITLE"), Language.Get("MAINT_TEXT"), null, null, true);
+            m_TargetSlot = -UnityEngine.Random.Range(1, m_Slots);
+            m_Payload = null;
             return;
         }
 		if(res == null)

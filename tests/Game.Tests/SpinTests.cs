@@ -1,5 +1,7 @@
 using System;
+using System.Reflection;
 using Messages;
+using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Utils;
@@ -50,6 +52,60 @@ namespace Game.Tests
 			Assert.Equal(stored.coins, GameManager.instance.localUser.coins);
 			Assert.Equal(stored.energy, GameManager.instance.localUser.energy);
 			Assert.False(GameReferences.instance.wheelManager.spinning);
+		}
+
+		// A drag across the wheel (the event system's begin, drag and end) of the given length along
+		// its gesture axis.
+		static void DragWheel(Vector3 length)
+		{
+			var drag = new PointerEventData(EventSystem.current);
+			drag.pointerCurrentRaycast = new RaycastResult { worldPosition = length };
+			GameObject wheel = GameReferences.instance.wheelManager.gameObject;
+			ExecuteEvents.Execute(wheel, drag, ExecuteEvents.beginDragHandler);
+			ExecuteEvents.Execute(wheel, drag, ExecuteEvents.dragHandler);
+			ExecuteEvents.Execute(wheel, drag, ExecuteEvents.endDragHandler);
+		}
+
+		[Fact]
+		public void AMaintenanceReplyEndsTheSpinWithoutTheLastResultAndADragOverItsPopupIsNoSpin()
+		{
+			GameWorld.NewPlayer();
+			var wheel = GameReferences.instance.wheelManager;
+			// The gesture axis and rim radius as a scene gives them (the start leaves them unset).
+			typeof(Wheel).GetField("m_GestureAxis", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(wheel, Vector2.up);
+			typeof(Wheel).GetField("m_Radius", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(wheel, 1f);
+			int spins = 0;
+			SpinPayload finished = null;
+			Action<SpinPayload> onFinished = p => { finished = p; spins++; };
+			Wheel.OnSpinFinished += onFinished;
+			try
+			{
+				// A drag of a rim's radius turns the wheel 45 degrees: it spins.
+				DragWheel(Vector3.up);
+				GameWorld.Require(() => spins == 1, 20);
+				Assert.NotNull(finished);
+
+				// The server is down for maintenance when the next result is asked for: the spin ends
+				// without a result, and the energy it took comes back.
+				GameWorld.server.maintenance = true;
+				Engine.RunFor(2f);
+				int energy = GameManager.instance.localUser.energy;
+				PressSpin();
+				GameWorld.Require(() => spins == 2, 20);
+				Assert.Null(finished);
+				Assert.Equal(energy, GameManager.instance.localUser.energy);
+
+				// A drag over the maintenance popup is not the wheel's.
+				Assert.Equal(UI.UIManager.Screen.PopUp, UI.UIManager.instance.CurrentScreen);
+				DragWheel(Vector3.up);
+				Engine.RunFor(1f);
+				Assert.Equal(energy, GameManager.instance.localUser.energy);
+				Assert.False(wheel.spinning);
+			}
+			finally
+			{
+				Wheel.OnSpinFinished -= onFinished;
+			}
 		}
 
 		[Fact]

@@ -476,7 +476,10 @@ public class Wheel : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHan
 		float accelTime = auto ? m_AutoAccelTime : m_AccelTime;
 		AnimationCurve accelCurve = auto ? m_AutoAccel : m_Accel;
 
-		m_theRenderer.material.color = new Color(originalColour.r, originalColour.g, originalColour.b, 1);
+		if (m_theRenderer)
+		{
+			m_theRenderer.material.color = new Color(originalColour.r, originalColour.g, originalColour.b, 1);
+		}
 
 		if (accelTime > 0)
 		{
@@ -620,7 +623,10 @@ public class Wheel : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHan
 
 			// The alpha reaches zero a third of the way through the ease, for example at 1 second
 			// when rtime is 3.
-			m_theRenderer.material.color = new Color(originalColour.r, originalColour.g, originalColour.b, 1- (timer*3/rtime));
+			if (m_theRenderer)
+			{
+				m_theRenderer.material.color = new Color(originalColour.r, originalColour.g, originalColour.b, 1- (timer*3/rtime));
+			}
 			yield return null;
 		}
 

@@ -131,6 +131,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheExtraSpinsTextGoesWhenASpinTakesEnergyBackToTheCap()
+		{
+			var user = GameWorld.NewPlayer();
+			var extra = GameWorld.Field<UnityEngine.UI.Text>(UnityEngine.Object.FindObjectOfType<UI.WheelUIManager>(), "m_UserExtraEnergyText");
+			int cap = Constants.MaxSpinAmount;
+
+			// Above the cap the wheel's HUD shows the extra spins.
+			GameWorld.server.players[user.id].energy = user.energy = cap + 1;
+			Engine.RunFor(1.5f);
+			Assert.Equal(string.Format(Language.Get("WHEEL_HUD_EXTRA_SPINS"), 1), extra.text);
+
+			// A spin takes it back to the cap: no extra spins are left to show.
+			PressSpin();
+			GameWorld.Require(() => GameManager.instance.localUser.energy == cap && !GameReferences.instance.wheelManager.spinning, 20);
+			Engine.RunFor(1.5f);
+			Assert.Equal("", extra.text);
+		}
+
+		[Fact]
 		public void WithoutEnergyTheWheelAsksTheServerAndOffersSpins()
 		{
 			var user = GameWorld.NewPlayer();

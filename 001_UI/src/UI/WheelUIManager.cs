@@ -88,9 +88,9 @@ namespace UI
         protected override void SpinStart(bool hasSpin)
         {
             base.SpinStart(hasSpin);
-            // Shows the extra count as if one spin had already been spent, using the currently
-            // animated value truncated to int.
-            SetExtraEnergyText((int)m_CurrentEnergy - 1);
+            // Shows the extra count as if one spin had already been spent, using the user's energy
+            // (the animated value stops at the cap).
+            SetExtraEnergyText(GameManager.instance.localUser.energy - 1);
         }
 
         public void UpdateFatCatInfo(Messages.User user)
@@ -120,8 +120,8 @@ namespace UI
         }
 
         /// <summary>
-        /// Each frame closes the fraction t/m_BarTime of the remaining gap. The step grows as t
-        /// grows, so the bar reaches the target by the end of m_BarTime.
+        /// Each frame closes the fraction t/m_BarTime of the remaining gap, at most all of it. The
+        /// step grows as t grows, so the bar reaches the target by the end of m_BarTime.
         /// </summary>
         private IEnumerator FadeTo()
         {
@@ -132,7 +132,7 @@ namespace UI
             while (t <= m_BarTime)
             {
                 t += Time.deltaTime;
-                m_CurrentEnergy += (m_EnergyWithLimits - m_CurrentEnergy) * (t / m_BarTime);
+                m_CurrentEnergy += (m_EnergyWithLimits - m_CurrentEnergy) * Mathf.Min(1f, t / m_BarTime);
                 // The slider value is a 0..1 fraction of MaxSpinAmount.
                 m_MilkSlider.value = m_CurrentEnergy / Constants.MaxSpinAmount;
                 yield return null;
@@ -143,6 +143,8 @@ namespace UI
         {
             if (newEnergy - Constants.MaxSpinAmount > 0)
                 m_UserExtraEnergyText.text = GetExtraEnergyUIText(newEnergy);
+            else
+                m_UserExtraEnergyText.text = string.Empty;
         }
 
         private string GetExtraEnergyUIText(int newEnergy)

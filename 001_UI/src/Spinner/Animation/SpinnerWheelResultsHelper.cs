@@ -15,9 +15,9 @@ namespace Spinner.Animation
 
 		SpinnerResult.ResultType ResultFromWheelAngle(float angle)
 		{
-			// Integer division; for example 306 degrees gives (306 - 360) / -18 = 3. Angles above
-			// 360 would give a negative index.
-			int index = ((int)angle-360)/(int)m_AngleBetweenResults;
+			// Whole degrees over the section step, truncated; for example 306 degrees gives
+			// (306 - 360) / -18 = 3. Angles above 360 would give a negative index.
+			int index = (int)(((int)angle-360)/m_AngleBetweenResults);
 
 			if (index >= m_WheelResultOrder.Length)
 			{

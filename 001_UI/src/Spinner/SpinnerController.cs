@@ -55,15 +55,15 @@ namespace Spinner
 		}
 
 		/// <summary>
-		/// Success means a stored response with result above zero, so a Money_1000 result (0) also
-		/// counts as not successful here.
+		/// Success means a stored response with a result of zero or more; a Money_1000 result (0)
+		/// is a valid one.
 		/// </summary>
 		void OnSpinAnimationStateExited()
 		{
 			bool spinSuccess = false;
 			if (m_LastResponseReceived != null)
 			{
-				spinSuccess = m_LastResponseReceived.result > 0;
+				spinSuccess = m_LastResponseReceived.result >= 0;
 			}
 			else
 			{

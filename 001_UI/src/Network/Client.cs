@@ -175,8 +175,9 @@ namespace Network
 			var currentStateTime = (energyTimer - TimeHelper.SyncedTime ()) % timeframe / 1000;
 			var spinsToRefill = maxSpinAmount - energy;
 			// The tick in progress is counted by currentStateTime, so it is subtracted from the
-			// full ticks. For example, max 10, energy 7 and amount 1 give 3 spins and 2 steps.
-			var steps = Mathf.Max(0, Mathf.FloorToInt (spinsToRefill / amount) - 1);
+			// ticks, a part tick counting as one. For example, max 10, energy 7 and amount 1 give
+			// 3 spins and 2 steps.
+			var steps = Mathf.Max(0, Mathf.CeilToInt ((float)spinsToRefill / amount) - 1);
 			// Continuing the example: (2 * 300000) / 1000 + 120 = 720 seconds until energy is
 			// full.
 			long timeToNotify = (long)(((steps * timeframe) / 1000) + currentStateTime);
@@ -286,7 +287,7 @@ namespace Network
 		/// <summary>
 		/// Sends requestData as protobuf form data and builds the Request whose completion handler
 		/// processes the reply. The callback receives the filled responseData on success, and
-		/// default(TResponse) on any error or exception.
+		/// default(TResponse) on any error or on an exception before that.
 		/// </summary>
 		private Request PrepareRequest<TRequest, TResponse>(Uri uri, TRequest requestData, TResponse responseData, Action<TRequest, TResponse> callback, bool refresh = true, bool lostWarning = true)
 		{
@@ -302,6 +303,8 @@ namespace Network
 				form.AddBinaryData("request", stream.ToArray(), "request.bin", "application/x-protobuf");
 				var req = new Request(new WWW(uri.ToString(), form), (request) =>
 				{
+					// Set once the callback has the reply, so a later exception does not call it again.
+					bool answered = false;
 					try
 					{
 						m_Maintenance = false;
@@ -461,6 +464,7 @@ namespace Network
 								Core.Singleton<Serialization.Serializer>.instance.typeModel.Deserialize(mem, responseData, typeof(TResponse));
 							}
 
+							answered = true;
 							if (callback != null)
 								callback(requestData, responseData);
 
@@ -475,7 +479,7 @@ namespace Network
 					{
 						Debug.LogException(e);
 
-						if (callback != null)
+						if (callback != null && !answered)
 							callback(requestData, default(TResponse));
 
 						if (refresh)

@@ -17,6 +17,7 @@ namespace UI
         {
             m_ResultText.text = SpinnerResult.ResultAsString(result);
             gameObject.SetActive(true);
+            StopAllCoroutines();
             StartCoroutine(HideResult());
         }
 
@@ -24,6 +25,7 @@ namespace UI
         {
             m_ResultText.text = text;
             gameObject.SetActive(true);
+            StopAllCoroutines();
             StartCoroutine(HideResult());
         }
 

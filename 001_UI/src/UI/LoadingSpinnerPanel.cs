@@ -19,13 +19,14 @@ namespace UI
 			m_IsSpinning = active;
 
 			// One coroutine instance is kept and resumed, so rotation goes on from where it paused
-			// instead of starting twice.
+			// instead of starting twice; a running one is stopped before it is started again.
 			if (m_SpinRoutine == null)
 			{
 				m_SpinRoutine = StartSpinning();
 			}
 			if (active)
 			{
+				StopCoroutine(m_SpinRoutine);
 				StartCoroutine(m_SpinRoutine);
 			}
 			else

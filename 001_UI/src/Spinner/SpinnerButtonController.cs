@@ -105,6 +105,8 @@ namespace Spinner
 			
 			if (supportsForceTouch)
 			{
+				// As on press, only the first pointer ends the charge and spins.
+				if (eventData.pointerId > 0) return;
 				down = false;
 				float holdTime = Time.realtimeSinceStartup - downTime;
 				EventManager.instance.ButtonClicked(ButtonPressed, true);

@@ -699,8 +699,7 @@ public class GameManager : Singleton<GameManager>
 		}
 		
 		// Input is turned off for 1 s while the screen switches, and again during a restored
-		// attack or raid. It is turned back on only in those two branches. If the state is none,
-		// or an attack has no targets, EventSystem stays disabled.
+		// attack or raid. It is turned back on once the restore is done, on every branch.
 		var eventSystem = EventSystem.current;
 		EventSystem.current.enabled = false;
 		
@@ -733,6 +732,7 @@ public class GameManager : Singleton<GameManager>
 				Debug.LogError("Invalid state?");
 				break;
 		}
+		eventSystem.enabled = true;
 	}
 	
 	#endregion

@@ -135,6 +135,16 @@ namespace Game.Tests
 			Assert.NotNull(fatCat);
 		}
 
+		// A login whose stored state is an attack with no target left: input comes back.
+		[Fact]
+		public void AnAttackStateWithoutTargetsAtLoginGivesInputBack()
+		{
+			GameWorld.ReturningPlayer(u => { u.isTutorialFinished = true; u.state = 1; });
+			GameWorld.Require(() => UI.UIManager.instance.CurrentScreen == UI.UIManager.Screen.Attack, 10);
+
+			GameWorld.Require(() => UnityEngine.EventSystems.EventSystem.current.enabled, 5);
+		}
+
 		[Fact]
 		public void InterruptedAttackResumesAtLogin()
 		{

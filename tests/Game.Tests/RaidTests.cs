@@ -135,6 +135,38 @@ namespace Game.Tests
 			Assert.NotNull(fatCat);
 		}
 
+		// A failed visit of the picked revenge target leaves the spun opponent's attack as it was.
+		[Fact]
+		public void AFailedRevengeVisitKeepsTheSpunAttack()
+		{
+			var server = GameWorld.server;
+			var rival = server.players[GameWorld.NewPlayer().id];
+			rival.item0 = rival.item1 = 3;
+			var user = GameWorld.Raider();
+			server.players[user.id].battleLog = new System.Collections.Generic.List<BattleLog>
+			{
+				new BattleLog { id = 901, userId = rival.id, userName = rival.Name(), target = user.id, type = 2, canRevenge = true },
+			};
+			var spin = GameWorld.SpinUntil(6, t => t.id != rival.id);
+			GameWorld.ResultAnimationEnded(spin);
+			GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack", 20);
+			var panel = Object.FindObjectOfType<UI.AttackPanel>();
+			var revenge = GameWorld.Field<UnityEngine.UI.Button>(panel, "m_RevengeButton");
+			revenge.onClick.Invoke();
+			var row = Object.FindObjectsOfType<UI.AttackListItem>().First(r => r.gameObject.activeInHierarchy && GameWorld.Field<string>(r, "m_AttackerId") == rival.id);
+
+			server.maintenance = true;
+			GameWorld.Field<UnityEngine.UI.Button>(row, "m_RedButton").onClick.Invoke();
+			GameWorld.Require(() => revenge.interactable, 10);
+			server.maintenance = false;
+			GameWorld.Tap(Marker());
+
+			AttackResult();
+			var target = server.generated.Values.Concat(server.players.Values).First(u => u.id == spin.targets[0].id);
+			Assert.Equal(user.id, target.battleLog[0].userId);
+			Assert.Contains(target.battleLog[0].type, new[] { 1, 2, 3 });
+		}
+
 		// A login whose stored state is an attack with no target left: input comes back.
 		[Fact]
 		public void AnAttackStateWithoutTargetsAtLoginGivesInputBack()

@@ -51,7 +51,7 @@ namespace Manager
             // creation still see the previous opponent.
             m_CurrentOponent = opponentUser;
             // Each new attack session starts as Random; GetTownToRevenge switches the type when
-            // another target is picked.
+            // another target's town is loaded.
             m_CurrentAttackType = AttackType.Random;
             m_RandomOponent = opponentUser;
             // Both lists are rebuilt each session; friends info fills in later from an async
@@ -105,12 +105,11 @@ namespace Manager
 	        }
 	        else
 	        {
-		        m_CurrentAttackType = type;
 		        UIManager.instance.CloseAttackRevengeFriendsList(false);
 
 		        StartCoroutine(
 			        Client.instance.VisitTown(GameManager.instance.localUser.id, 
-				        opponentId, VisitCallback));
+				        opponentId, (req, res) => VisitCallback(req, res, type)));
 	        }
         }
 
@@ -165,13 +164,23 @@ namespace Manager
             StartCoroutine(VisitCallbackCourutine());
         }
 
-        private void VisitCallback(InfoPayload requestPayload, InfoPayload resultPayload)
+        /// <summary>
+        /// The attack type switches only with the opponent. A failed visit keeps the opponent on
+        /// screen and its type, and gives back its target selection and list buttons.
+        /// </summary>
+        private void VisitCallback(InfoPayload requestPayload, InfoPayload resultPayload, AttackType type)
         {
             if (resultPayload != null)
             {
+                m_CurrentAttackType = type;
                 // Only the first returned target is used, and the call assumes the list is not
                 // empty.
                 LoadRandomOpponent(resultPayload.targets[0]);
+            }
+            else
+            {
+                TownManager.instance.DisableAttackSelectionSprites(true);
+                UIManager.instance.DisableRevengeFriendsButtons(true);
             }
         }
 

@@ -21,7 +21,7 @@
 //   loot: a tenth of the target's coins), 8 one shield (at most 3), 9 five energy. Tutorial spins
 //   land on coin slots only (no raid before the tutorial's end).
 // - Targets are other stored players (for an attack, only those with an item to hit: a level other
-//   than 0 or 100, as the client marks them), topped up with generated rivals (kept in `generated`).
+//   than 0 or ±100, as the client marks them), topped up with generated rivals (kept in `generated`).
 //   Attack (the spun target), revenge and target (a named player) need state 1: shields>0 spend a
 //   shield and fail (+100000 coins, Constants.AttackFailAmount); else the item is hit (level L>0 ->
 //   -L damaged, damaged -> 100 destroyed) for +300000 coins (AttackSuccess, bonusZone 0). The
@@ -423,7 +423,7 @@ namespace GameServer
 		IEnumerable<User> Opponents(User u, int count, bool attack = false)
 		{
 			var pool = m_Players.Values.Where(x => x.id != u.id).Concat(m_Generated.Values)
-				.Where(x => !attack || Enumerable.Range(0, 5).Select(i => GetItem(x, i)).Any(level => level != 0 && level != 100)).ToList();
+				.Where(x => !attack || Enumerable.Range(0, 5).Select(i => GetItem(x, i)).Any(level => level != 0 && Math.Abs(level) != 100)).ToList();
 			while (pool.Count < count)
 				pool.Add(Generate(u.level));
 			return pool.OrderBy(x => m_Random.Next()).Take(count);

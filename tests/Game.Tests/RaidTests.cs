@@ -177,6 +177,27 @@ namespace Game.Tests
 			GameWorld.Require(() => UnityEngine.EventSystems.EventSystem.current.enabled, 5);
 		}
 
+		// The attack town is built again for each attack: a destroyed item (-100) gets no marker, and
+		// a raidable one keeps a single marker.
+		[Fact]
+		public void ARebuiltAttackTownMarksEachRaidableItemOnce()
+		{
+			GameWorld.Raider();
+			var spin = GameWorld.SpinUntil(6);
+			var target = GameWorld.server.generated.Values.Concat(GameWorld.server.players.Values).First(u => u.id == spin.targets[0].id);
+			target.item0 = -100;
+			target.item1 = 3;
+			// The game is closed before the spin's animation ends; the player comes back.
+			GameWorld.Start(GameWorld.dataDir);
+			GameWorld.Require(() => GameWorld.LoggedIn() && Marker() != null && CameraController.instance.currentState == "Attack", 30);
+			var town = GameWorld.Field<Town.Town>(Town.TownManager.instance, "m_AttackTown");
+			Assert.Empty(town.GetItem(0).GetComponentsInChildren<HoverChangeScale>());
+
+			GameWorld.ResultAnimationEnded(GameWorld.SpinUntil(6, t => t.id != target.id && t.item1 > 0 && t.item1 != 100));
+			GameWorld.Require(() => Manager.AttackManager.instance.CurrentOpponent.id != target.id && Marker() != null, 20);
+			Assert.Single(town.GetItem(1).GetComponentsInChildren<HoverChangeScale>(true));
+		}
+
 		[Fact]
 		public void InterruptedAttackResumesAtLogin()
 		{

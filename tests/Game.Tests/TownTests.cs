@@ -67,6 +67,17 @@ namespace Game.Tests
 			Assert.Equal(10000 - price, local.coins);
 		}
 
+		// An item destroyed with the negative marker (-100) is rebuilt at the first tier's price: the
+		// collection's badge counts it with the other affordable items.
+		[Fact]
+		public void ADestroyedItemCountsAsARebuildOnTheBadge()
+		{
+			GameWorld.ReturningPlayer(u => { u.coins = 1000000; u.item0 = -100; });
+
+			var badge = GameWorld.Field<TMPro.TextMeshProUGUI>(GameWorld.Field<UI.MainMenuPanel>(UI.UIManager.instance, "m_MainMenuScreen"), "m_BadgeText");
+			GameWorld.Require(() => badge.text == Town.Town.ItemsInTown.ToString(), 10);
+		}
+
 		[Fact]
 		public void CompletingATownMovesToTheNextEraWithItsPrices()
 		{

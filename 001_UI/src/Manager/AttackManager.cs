@@ -374,15 +374,15 @@ namespace Manager
         }
 
         /// <summary>
-        /// Inventory values 0 and 100 count as nothing to attack; any other value in the first
-        /// ItemsInTown slots does.
+        /// Inventory values 0, 100 and -100 count as nothing to attack; any other value in the
+        /// first ItemsInTown slots does.
         /// </summary>
         public bool HasItemToAttack(User opponentUser)
         {
             for ( int i = 0; i < Town.Town.ItemsInTown; i++)
             {
                 if ( opponentUser.GetInventoryItem(i) != 0 &&
-                    opponentUser.GetInventoryItem(i) != 100 )
+                    Mathf.Abs(opponentUser.GetInventoryItem(i)) != 100 )
                     return true;
             }
 

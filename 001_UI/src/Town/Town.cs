@@ -159,9 +159,8 @@ namespace Town {
 
         public int PriceForItem( int itemType, int level )
         {
-            // Unbuilt (0) and destroyed (100) items both cost the first tier. Only positive 100 is
-            // matched; -100 would index past the price list.
-            if ( level == 0 || level == 100 )
+            // Unbuilt (0) and destroyed (100 or -100) items both cost the first tier.
+            if ( level == 0 || Mathf.Abs( level ) == 100 )
                 return m_ItemPrices[ itemType ][ 0 ];
 
             // A negative level is a damaged item. Its repair costs half a percent of that tier's

@@ -86,10 +86,12 @@ namespace Town {
         {
             // Unbuilt and destroyed items cannot be raided, so they get no target marker, and any
             // marker left from earlier is hidden.
-            if ( itemLevel != 0 && itemLevel != 100 )
+            if ( itemLevel != 0 && Mathf.Abs( itemLevel ) != 100 )
             {
-                // A new marker is created on every call with a raidable level. Only the latest one
-                // is kept in m_AttackSelectionSprite.
+                // A new marker is created on every call with a raidable level, in place of the
+                // one kept in m_AttackSelectionSprite.
+                if ( m_AttackSelectionSprite != null )
+                    Destroy( m_AttackSelectionSprite );
                 GameObject m_AttackSprite = Instantiate( Singleton<TownManager>.instance.SpritesDictionary.ItemSpritePrefab);
                 m_AttackSprite.transform.SetParent(transform);
 
@@ -137,7 +139,7 @@ namespace Town {
             // or destroyed has nothing visible to shrink, so it skips the shrink tween.
             int actualLevel = Singleton<GameManager>.instance.localUser.GetInventoryItem(itemType);
             
-            bool showAnimWhenUpgrading = actualLevel != 0 && actualLevel != 100;
+            bool showAnimWhenUpgrading = actualLevel != 0 && Mathf.Abs( actualLevel ) != 100;
 
             Singleton<UIManager>.instance.UpdateUserCoins();
             Singleton<UIManager>.instance.UpdateUserShield();
@@ -266,7 +268,7 @@ namespace Town {
         {
             // Unbuilt and destroyed items never show the raid marker, whatever the caller
             // requests.
-            if ( m_itemLevel != 0 && m_itemLevel != 100 && m_AttackSelectionSprite != null )
+            if ( m_itemLevel != 0 && Mathf.Abs( m_itemLevel ) != 100 && m_AttackSelectionSprite != null )
                 m_AttackSelectionSprite.SetActive( active );
         }
     }

@@ -214,7 +214,7 @@ namespace Town{
             int itemLevel = GameManager.instance.localUser.GetInventoryItem(itemType);
 
             // An item that is max level, shouldn't get here
-            if(itemLevel != 100)
+            if(Mathf.Abs(itemLevel) != 100)
             {
                 itemLevel++;
             }

@@ -107,6 +107,10 @@ namespace Game.Tests
 			Texture platform = resources.GetTownPlatformTexure(1);
 			Assert.Equal("town_platform", platform.name);
 			Assert.Contains(platform, Object.FindObjectsOfType<Town.Town>().Select(t => t.transform.Find("platform").GetComponent<MeshRenderer>().material.mainTexture));
+			// A later era's art, loaded as the move to a new era loads it (the tutorial's towns are of
+			// eras 1 to 3).
+			GameManager.instance.StartCoroutine(resources.LoadCurrentUserResources(4));
+			GameWorld.Require(() => resources.IsTownResourcesLoaded(4), 5);
 		}
 
 		// A sprite turned to the camera that moves, as a label following a character, stays

@@ -42,10 +42,10 @@ namespace WorldResources
 
         public IEnumerator LoadCurrentUserResources(int townLevel)
         {
-            // Wheel art loads synchronously; IsReady turns true only one frame later.
+            // Wheel art loads synchronously; IsReady turns true one frame after the town art.
             GetWheelResources(townLevel);
 
-            LoadTownResources(townLevel);
+            yield return StartCoroutine(LoadTownResources(townLevel));
 
             yield return null;
             m_IsReady = true;
@@ -117,9 +117,10 @@ namespace WorldResources
                 float startTime = Time.realtimeSinceStartup;
                 townRes = CreateTownResources(townLevel);
                 // The entry is stored only after a frame. If GetTownResources runs for the same
-                // level in that frame, it caches its own entry first and the Add here then throws.
+                // level in that frame, it caches its own entry first, and that one is kept.
                 yield return null;
-                m_TownResources.Add(townLevel, townRes);
+                if (!m_TownResources.ContainsKey(townLevel))
+                    m_TownResources.Add(townLevel, townRes);
                 float elapsedTime = Time.realtimeSinceStartup - startTime;
                 Debug.Log("->End loading AB in " + elapsedTime + " seconds");
             }

@@ -229,6 +229,9 @@ namespace Town{
                     (req, res) => {
                         processing = false;
                         if (res == null) {
+                            if (callback != null) {
+                                callback(false);
+                            }
 #if UNITY_EDITOR
                             UIManager.instance.ShowBasicPopUp("CONN ERROR", "Simulando OK", true);
 #else
@@ -401,6 +404,9 @@ namespace Town{
                         processing = false;
 
                         if (res == null) {
+                            if (callback != null) {
+                                callback(false);
+                            }
 
 #if UNITY_EDITOR
                             UIManager.instance.ShowBasicPopUp("CONN ERROR", "Simulando OK", true);

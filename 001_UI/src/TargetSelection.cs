@@ -20,8 +20,8 @@ public class TargetSelection : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// True only on the frame the first touch begins and its ray hits any collider, not necessarily
-	/// this one. The enlarged scale therefore lasts one frame.
+	/// True only on the frame the first touch begins and its ray hits this object's collider. The
+	/// enlarged scale therefore lasts one frame.
 	/// </summary>
 	public bool isTouched()
 	{
@@ -32,7 +32,7 @@ public class TargetSelection : MonoBehaviour {
 			if (Input.GetTouch(0).phase == TouchPhase.Began){
 				Ray ray = Camera.main.ScreenPointToRay(Input.GetTouch(0).position);
 				RaycastHit hit;
-				if (Physics.Raycast(ray, out hit)){
+				if (Physics.Raycast(ray, out hit) && hit.collider.gameObject == gameObject){
 					istouch = true;
 				}
 			}

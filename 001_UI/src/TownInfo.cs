@@ -15,6 +15,8 @@ public class TownInfo : MonoBehaviour
 	[SerializeField] private Text m_NameText;
 	[SerializeField] private TextMeshProUGUI m_XpText;
 
+	User m_User;
+
 	void Awake ()
 	{
 		m_Animator = GetComponent<Animator>();
@@ -26,10 +28,13 @@ public class TownInfo : MonoBehaviour
 		if (OnboardingManager.instance.hasOnboarding && OnboardingManager.instance.currentStep <= 6)
 			return;
 
-		// The avatar may arrive later. The sprite is set even when success is false.
+		// The avatar may arrive later. The sprite is set even when success is false, but only
+		// while the popup still shows this user.
+		m_User = user;
 		user.GetAvatar((success, sprite) =>
 			{
-				m_Avatar.sprite = sprite;
+				if (m_User == user)
+					m_Avatar.sprite = sprite;
 			});
 
 		m_NameText.text = user.name;

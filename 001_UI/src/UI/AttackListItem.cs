@@ -35,11 +35,12 @@ namespace UI
 			this.m_CatizenIcon.SetActive(true);
 			this.m_Leyend.gameObject.SetActive(true);
 			this.m_Leyend.text = this.GetLegend(iconType, result);
-			// The avatar may arrive later and is assigned even when success is false. If the row
-			// is reused before the callback runs, a late callback can overwrite a newer avatar.
+			// The avatar may arrive later and is assigned even when success is false, but only
+			// while the row still shows this user.
 			user.GetAvatar(delegate(bool success, Sprite avatar)
 			{
-				this.m_Picture.sprite = avatar;
+				if (this.m_AttackerId == bbId)
+					this.m_Picture.sprite = avatar;
 			});
 			if (type == AttackManager.AttackType.Revenge)
 			{
@@ -67,7 +68,8 @@ namespace UI
 			this.m_Leyend.gameObject.SetActive(false);
 			user.GetAvatar(delegate(bool success, Sprite avatar)
 			{
-				this.m_Picture.sprite = avatar;
+				if (this.m_AttackerId == userId)
+					this.m_Picture.sprite = avatar;
 			});
 			if (type == AttackManager.AttackType.Friends)
 			{

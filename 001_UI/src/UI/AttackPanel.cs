@@ -245,6 +245,7 @@ namespace UI
         private void ShowResultHud(int result, bool hasShield)
         {
             lastEnemyHasShield = hasShield;
+            coinsReward = result;
             m_AttackResultButton.interactable = true;
             m_AttackOkBragButton.interactable = true;
             // Set the text result

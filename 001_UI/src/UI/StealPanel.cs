@@ -460,10 +460,9 @@ namespace UI
             Client.instance.SuperRefresh();
 
             AudioController.Play("sfxCoins");
-            // Passes the target index, which ShowCoinsFX turns back into a slot; after the
-            // onboarding swap this finds the slot that originally held target 0, not the chosen
-            // town.
-            ShowCoinsFX(selection);
+            // Passes the chosen slot's target index, which ShowCoinsFX turns back into that slot
+            // (after the onboarding swap, selection no longer names it).
+            ShowCoinsFX(places[target]);
 
             m_StealResultButton.onClick.RemoveAllListeners();
             m_StealBragResultButton.onClick.RemoveAllListeners();

@@ -402,11 +402,13 @@ public class FXManager : Singleton<FXManager>
 
     public void InstantiateSpecialDailyRewardFX(int type)
     {
-        AudioController.Play("sfxSpinShield");
-        // The shield is activated and its sound is played for every type, not only for type 1.
-        TownManager.instance.ActivateShield(true, true);
+        // The shield is activated and its sound is played only for type 1.
         if (type == 1) // Shields
+        {
+            AudioController.Play("sfxSpinShield");
+            TownManager.instance.ActivateShield(true, true);
             ShowDailyRewardDefendFX();
+        }
         else
             ShowDailyRewardKeyFX();
     }
@@ -461,8 +463,7 @@ public class FXManager : Singleton<FXManager>
 
     public void InstantiateOpenFx(Transform pivot)
     {
-        // The rotation is taken from m_FxHit, not m_FxOpen.
-        Instantiate(m_FxOpen, pivot.position, m_FxHit.transform.rotation);
+        Instantiate(m_FxOpen, pivot.position, m_FxOpen.transform.rotation);
     }
 
     public void InstantiateAppearFx(Transform pivot)

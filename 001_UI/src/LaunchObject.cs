@@ -41,6 +41,12 @@ public class LaunchObject : MonoBehaviour
 		return StartCoroutine(LaunchingObject(targetPosition));
 	}
 
+	// A flight cut short by disabling or destroying the launcher leaves no handler behind.
+	void OnDisable()
+	{
+		TownProjectile.OnCollisionWithProjectile -= HandleOnCollisionWithProjectile;
+	}
+
 	void HandleOnCollisionWithProjectile (GameObject obj)
 	{
 		m_ProjectileRigid.mass	= 20;

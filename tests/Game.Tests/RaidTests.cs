@@ -16,14 +16,26 @@ namespace Game.Tests
 			return town == null ? null : town.GetComponentsInChildren<HoverChangeScale>().FirstOrDefault(m => m.gameObject.activeInHierarchy);
 		}
 
+		// The stored player or generated rival with the given id.
+		static User Stored(string id)
+		{
+			return GameWorld.server.generated.Values.Concat(GameWorld.server.players.Values).First(u => u.id == id);
+		}
+
+		// Opens a list of the attack HUD with its button and returns the target's attack button.
+		static UnityEngine.UI.Button ListButton(string listButton, User target)
+		{
+			GameWorld.Field<UnityEngine.UI.Button>(Object.FindObjectOfType<UI.AttackPanel>(), listButton).onClick.Invoke();
+			var row = Object.FindObjectsOfType<UI.AttackListItem>().First(r => r.gameObject.activeInHierarchy && GameWorld.Field<string>(r, "m_AttackerId") == target.id);
+			return GameWorld.Field<UnityEngine.UI.Button>(row, "m_RedButton");
+		}
+
 		// Opens a list of the attack HUD with its button, attacks the target's row once its town is up,
 		// and returns the result popup's text.
 		static string AttackFromList(string listButton, User target)
 		{
 			var panel = Object.FindObjectOfType<UI.AttackPanel>();
-			GameWorld.Field<UnityEngine.UI.Button>(panel, listButton).onClick.Invoke();
-			var row = Object.FindObjectsOfType<UI.AttackListItem>().First(r => r.gameObject.activeInHierarchy && GameWorld.Field<string>(r, "m_AttackerId") == target.id);
-			GameWorld.Field<UnityEngine.UI.Button>(row, "m_RedButton").onClick.Invoke();
+			ListButton(listButton, target).onClick.Invoke();
 			// The target's town is up when the attack HUD names it.
 			GameWorld.Require(() => GameWorld.Field<UnityEngine.UI.Text>(panel, "m_OpponentUserName").text == target.Name(), 20);
 			GameWorld.Tap(Marker());
@@ -54,15 +66,13 @@ namespace Game.Tests
 			Assert.Equal(0, GameManager.instance.localUser.state);
 			Assert.Equal(stored.coins, GameManager.instance.localUser.coins);
 			Assert.Contains(Utils.Formater.ToSignedCurrency(Utils.Constants.AttackSuccess), text);
-			var target = GameWorld.server.generated.Values.Concat(GameWorld.server.players.Values).First(u => u.id == spin.targets[0].id);
-			Assert.Equal(user.id, target.battleLog[0].userId);
+			Assert.Equal(user.id, Stored(spin.targets[0].id).battleLog[0].userId);
 		}
 
-		[Fact]
-		public void RevengeFromTheAttackHudHitsTheAttacker()
+		// Another player, with a built town, attacked a new raider first (logged as the server's
+		// attack rule logs it); the spin lands on someone else and its attack town is up.
+		static User RevengeReady(out SpinPayload spin)
 		{
-			// Another player, with a built town, attacked this player first (logged as the server's
-			// attack rule logs it); the spin lands on someone else.
 			var server = GameWorld.server;
 			var rival = server.players[GameWorld.NewPlayer().id];
 			rival.item0 = rival.item1 = 3;
@@ -71,9 +81,17 @@ namespace Game.Tests
 			{
 				new BattleLog { id = 900, userId = rival.id, userName = rival.Name(), target = user.id, type = 2, canRevenge = true },
 			};
-			var spin = GameWorld.SpinUntil(6, t => t.id != rival.id);
+			spin = GameWorld.SpinUntil(6, t => t.id != rival.id);
 			GameWorld.ResultAnimationEnded(spin);
 			GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack", 20);
+			return rival;
+		}
+
+		[Fact]
+		public void RevengeFromTheAttackHudHitsTheAttacker()
+		{
+			var rival = RevengeReady(out _);
+			var user = GameManager.instance.localUser;
 
 			Assert.Contains(rival.Name(), AttackFromList("m_RevengeButton", rival));
 			Assert.Equal(user.id, rival.battleLog[0].userId);
@@ -139,30 +157,20 @@ namespace Game.Tests
 		[Fact]
 		public void AFailedRevengeVisitKeepsTheSpunAttack()
 		{
-			var server = GameWorld.server;
-			var rival = server.players[GameWorld.NewPlayer().id];
-			rival.item0 = rival.item1 = 3;
-			var user = GameWorld.Raider();
-			server.players[user.id].battleLog = new System.Collections.Generic.List<BattleLog>
-			{
-				new BattleLog { id = 901, userId = rival.id, userName = rival.Name(), target = user.id, type = 2, canRevenge = true },
-			};
-			var spin = GameWorld.SpinUntil(6, t => t.id != rival.id);
-			GameWorld.ResultAnimationEnded(spin);
-			GameWorld.Require(() => Marker() != null && CameraController.instance.currentState == "Attack", 20);
-			var panel = Object.FindObjectOfType<UI.AttackPanel>();
-			var revenge = GameWorld.Field<UnityEngine.UI.Button>(panel, "m_RevengeButton");
-			revenge.onClick.Invoke();
-			var row = Object.FindObjectsOfType<UI.AttackListItem>().First(r => r.gameObject.activeInHierarchy && GameWorld.Field<string>(r, "m_AttackerId") == rival.id);
+			SpinPayload spin;
+			var rival = RevengeReady(out spin);
+			var user = GameManager.instance.localUser;
+			var revenge = GameWorld.Field<UnityEngine.UI.Button>(Object.FindObjectOfType<UI.AttackPanel>(), "m_RevengeButton");
+			var rivalsButton = ListButton("m_RevengeButton", rival);
 
-			server.maintenance = true;
-			GameWorld.Field<UnityEngine.UI.Button>(row, "m_RedButton").onClick.Invoke();
+			GameWorld.server.maintenance = true;
+			rivalsButton.onClick.Invoke();
 			GameWorld.Require(() => revenge.interactable, 10);
-			server.maintenance = false;
+			GameWorld.server.maintenance = false;
 			GameWorld.Tap(Marker());
 
 			AttackResult();
-			var target = server.generated.Values.Concat(server.players.Values).First(u => u.id == spin.targets[0].id);
+			var target = Stored(spin.targets[0].id);
 			Assert.Equal(user.id, target.battleLog[0].userId);
 			Assert.Contains(target.battleLog[0].type, new[] { 1, 2, 3 });
 		}
@@ -184,7 +192,7 @@ namespace Game.Tests
 		{
 			GameWorld.Raider();
 			var spin = GameWorld.SpinUntil(6);
-			var target = GameWorld.server.generated.Values.Concat(GameWorld.server.players.Values).First(u => u.id == spin.targets[0].id);
+			var target = Stored(spin.targets[0].id);
 			target.item0 = -100;
 			target.item1 = 3;
 			// The game is closed before the spin's animation ends; the player comes back.

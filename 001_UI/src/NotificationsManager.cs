@@ -16,20 +16,20 @@ public class NotificationsManager : Core.Singleton<NotificationsManager>
 			return default(string);
 		}
 
-		CrossPlatformNotification t_notification1		= new CrossPlatformNotification ();
-		t_notification1.AlertBody				= msg;
+		CrossPlatformNotification t_notification		= new CrossPlatformNotification ();
+		t_notification.AlertBody				= msg;
 		// The fire date is in device local time, delay seconds from now.
-		t_notification1.FireDate				= System.DateTime.Now.AddSeconds (delay);
-		t_notification1.SoundName				= sound;
+		t_notification.FireDate				= System.DateTime.Now.AddSeconds (delay);
+		t_notification.SoundName				= sound;
 
 		CrossPlatformNotification.AndroidSpecificProperties _androidProperty	 = new CrossPlatformNotification.AndroidSpecificProperties ();
 		_androidProperty.ContentTitle		= "Cat Raiders";
 		_androidProperty.LargeIcon			= icon;
 		_androidProperty.TickerText			= msg;
-		t_notification1.AndroidProperties	= _androidProperty;
-		NPBinding.NotificationService.ScheduleLocalNotification(t_notification1);
+		t_notification.AndroidProperties	= _androidProperty;
+		NPBinding.NotificationService.ScheduleLocalNotification(t_notification);
 
-		return t_notification1.GetNotificationID ();
+		return t_notification.GetNotificationID ();
 	}
 
 	public void Cancel(string id)

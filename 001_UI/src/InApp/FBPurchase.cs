@@ -137,10 +137,10 @@ namespace InApp
             {
                 IDictionary<string, object> metaInfoDic = metaInfo as IDictionary<string, object>;
 
-                object pricePription = null;
-                if (metaInfoDic.TryGetValue("price", out pricePription))
+                object priceObj = null;
+                if (metaInfoDic.TryGetValue("price", out priceObj))
                 {
-                    GetProductPrice(pricePription as List<object>, data);
+                    GetProductPrice(priceObj as List<object>, data);
                 }
             }
         }

@@ -203,8 +203,8 @@ namespace UI {
 			// Updates once per second; the ceiling keeps the display from showing 0 while time
 			// remains.
 			while(m_TimeForTimed - Time.time >= 0) {
-				System.TimeSpan timeString = System.TimeSpan.FromSeconds(Mathf.CeilToInt(m_TimeForTimed - Time.time));
-				string displayTimer = TimeHelper.FormatTimeSpanWithColon(timeString);
+				System.TimeSpan remainingTime = System.TimeSpan.FromSeconds(Mathf.CeilToInt(m_TimeForTimed - Time.time));
+				string displayTimer = TimeHelper.FormatTimeSpanWithColon(remainingTime);
 				m_TimeText.text = displayTimer;
 				yield return new WaitForSeconds(1f);
 			}

@@ -556,8 +556,8 @@ namespace UI
                 pos++;
             }
 
-            string Y = "Town_" + (pos + 1);
-            AnalyticsHelper.instance.Log("Steal", Y, fatCat ? "FatCat" : "NotFatCat", coins);
+            string eventName = "Town_" + (pos + 1);
+            AnalyticsHelper.instance.Log("Steal", eventName, fatCat ? "FatCat" : "NotFatCat", coins);
         }
 
         /// <summary>

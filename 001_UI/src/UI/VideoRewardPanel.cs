@@ -188,20 +188,20 @@ namespace UI {
             }
         }
 
-        void SendMetric(string actionType, int cooldown)
+        void SendMetric(string actionType, int metricType)
         {
             List<string> listParams = new List<string>();
             if (!string.IsNullOrEmpty(actionType))
             {
                 listParams.Add(actionType);
             }
-            if (cooldown == METRIC_COOLDOWN)
+            if (metricType == METRIC_COOLDOWN)
             {
                 // The cooldown is reported in whole seconds by integer division. For example,
                 // 90500 ms is sent as "Cooldown=90".
                 listParams.Add("Cooldown=" + (Constants.VideoRewardCooldownMiliSeconds / 1000));
             }
-            else if (cooldown == METRIC_VIDEO)
+            else if (metricType == METRIC_VIDEO)
             {
                 listParams.Add("Cooldown=" + (Constants.VideoRewardCooldownMiliSeconds / 1000));
                 listParams.Add("Spins=" + Constants.VideoRewardAmount);

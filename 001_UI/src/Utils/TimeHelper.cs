@@ -156,7 +156,7 @@ namespace Utils
 		public static DateTime GetDateFromEpoch(double epochTime)
 		{
 			DateTime date = new DateTime(1970,1,1,0,0,0,DateTimeKind.Utc);
-			date = date.AddMilliseconds((double)epochTime);
+			date = date.AddMilliseconds(epochTime);
 			return date;
 		}
 
@@ -214,22 +214,22 @@ namespace Utils
 		public static string RemainingTimeTillTomorrow(out bool hasEnded){
 			// Midnight UTC after the synced time. Only hours, minutes and seconds are cleared, so
 			// milliseconds remain.
-			DateTime now = GetDateFromEpoch(SyncedTime()).AddDays(1);
-			now = now.AddHours(-now.Hour).AddMinutes(-now.Minute).AddSeconds(-now.Second);
+			DateTime tomorrow = GetDateFromEpoch(SyncedTime()).AddDays(1);
+			tomorrow = tomorrow.AddHours(-tomorrow.Hour).AddMinutes(-tomorrow.Minute).AddSeconds(-tomorrow.Second);
 
-			DateTime tomorrow = GetEpochNowDate();
-			TimeSpan timeToTomorrow = now.Subtract(tomorrow);
+			DateTime now = GetEpochNowDate();
+			TimeSpan timeToTomorrow = tomorrow.Subtract(now);
 			hasEnded = timeToTomorrow.TotalMilliseconds < 0;
 			// Days are not shown, so only spans under a day display fully.
 			return string.Format("{0:D2}:{1:D2}:{2:D2}", timeToTomorrow.Hours, timeToTomorrow.Minutes, timeToTomorrow.Seconds);
 		}		
 
 		public static double RemainingSecondsTillTomorrow(){
-			DateTime now = GetDateFromEpoch(SyncedTime()).AddDays(1);
-			now = now.AddHours(-now.Hour).AddMinutes(-now.Minute).AddSeconds(-now.Second);
+			DateTime tomorrow = GetDateFromEpoch(SyncedTime()).AddDays(1);
+			tomorrow = tomorrow.AddHours(-tomorrow.Hour).AddMinutes(-tomorrow.Minute).AddSeconds(-tomorrow.Second);
 			
-			DateTime tomorrow = GetEpochNowDate();
-			TimeSpan timeToTomorrow = now.Subtract(tomorrow);
+			DateTime now = GetEpochNowDate();
+			TimeSpan timeToTomorrow = tomorrow.Subtract(now);
 			return timeToTomorrow.TotalSeconds;
 		}		
 	}

@@ -28,7 +28,7 @@ namespace Utils
         private DateTime m_CurrentDate;
         private DateTime m_OldDate;
         private TimeSpan m_DifferenceTime;
-        private TimeSpan m_SpanADay;
+        private TimeSpan m_CooldownSpan;
 
         private int m_LastEnergy = -1;
 
@@ -83,11 +83,11 @@ namespace Utils
                 // false, 12 to 15 sends nothing.
                 if (energy < 10)
                 {
-                    UIManager.instance.CanShowVideoRewardPanel((energy < 10));
+                    UIManager.instance.CanShowVideoRewardPanel(energy < 10);
                 }
                 else if (m_LastEnergy < 10)
                 {
-                    UIManager.instance.CanShowVideoRewardPanel((energy < 10));
+                    UIManager.instance.CanShowVideoRewardPanel(energy < 10);
                 }
 
                 m_LastEnergy = energy;
@@ -158,9 +158,9 @@ namespace Utils
                 m_OldDate = DateTime.FromBinary(temp);
 
                 m_CurrentDate = DateTime.Now;
-                // m_SpanADay and m_OldDate are set only here; CoolDownTime uses them, so call this
+                // m_CooldownSpan and m_OldDate are set only here; CoolDownTime uses them, so call this
                 // method first.
-                m_SpanADay = TimeSpan.FromMilliseconds(Constants.VideoRewardCooldownMiliSeconds);
+                m_CooldownSpan = TimeSpan.FromMilliseconds(Constants.VideoRewardCooldownMiliSeconds);
                 m_DifferenceTime = m_CurrentDate.Subtract(m_OldDate);
 
                 long diffInSec = m_DifferenceTime.Ticks / TimeSpan.TicksPerSecond;
@@ -198,7 +198,7 @@ namespace Utils
         {
             m_CurrentDate = DateTime.Now;
             m_DifferenceTime = m_CurrentDate.Subtract(m_OldDate);
-            TimeSpan leftTime = m_SpanADay.Subtract(m_DifferenceTime);
+            TimeSpan leftTime = m_CooldownSpan.Subtract(m_DifferenceTime);
             hasEnded = leftTime.TotalMilliseconds < 0;
            
             // Only hours, minutes and seconds are shown, so a cooldown of a day or more loses its

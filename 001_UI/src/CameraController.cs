@@ -142,7 +142,7 @@ public class CameraController : Singleton<CameraController>
             case 7:
                 TravellingFromNothingToWheel();
                 break;
-            case 10:
+            case (int)Animation.Intro:
                 TravellingOnBoarding();
                 break;
             case 11:

@@ -67,9 +67,9 @@ public class FXManager : Singleton<FXManager>
 
     public void LoadingFX(int userState)
     {
-        if (userState == 1)
+        if (userState == (int)GameManager.UserStates.attack)
             ShowAttackFX();
-        else if (userState == 2)
+        else if (userState == (int)GameManager.UserStates.steal)
             ShowStealFX();
     }
 

@@ -266,12 +266,12 @@ namespace Network
 
 					Core.Singleton<UIManager>.instance.UpdateEnergy(Core.Singleton<GameManager>.instance.localUser.energy);
 
-					var inWheelState = Core.Singleton<GameManager>.instance.localUser.state == 0  && Core.Singleton<CameraController>.instance.currentState == "Wheel";
+					var inWheelState = Core.Singleton<GameManager>.instance.localUser.state == (int)GameManager.UserStates.none  && Core.Singleton<CameraController>.instance.currentState == "Wheel";
 					Core.Singleton<VideoRewardManager>.instance.UpdateEnergy(inWheelState);
 
 					// A spinner result of 8 leaves the shield display as it is. The default of -1
 					// always updates it.
-					if(spinnerResult != 8)
+					if(spinnerResult != (int)Spinner.SpinnerResult.ResultType.Defend)
 						Core.Singleton<UIManager>.instance.UpdateUserShield();
 				}
 
@@ -301,7 +301,7 @@ namespace Network
 
 				WWWForm form = new WWWForm();
 				form.AddBinaryData("request", stream.ToArray(), "request.bin", "application/x-protobuf");
-				var req = new Request(new WWW(uri.ToString(), form), (request) =>
+				return new Request(new WWW(uri.ToString(), form), (request) =>
 				{
 					// Set once the callback has the reply, so a later exception does not call it again.
 					bool answered = false;
@@ -489,7 +489,6 @@ namespace Network
 						Core.Singleton<OnboardingManager>.instance.ExecuteCurrentStep();
 					}
 				});
-				return req;
 			}
 			finally
 			{

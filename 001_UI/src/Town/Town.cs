@@ -97,7 +97,7 @@ namespace Town {
             // Shows every item at full level 5 on the previous island, the state of the old town
             // just before the level advanced.
             for ( int i = 0; i < c_ItemsInTown; i++ )
-                CreateItem( user.level - 1, 5, i, m_townItems[ i ] );
+                CreateItem( user.level - 1, c_LevelsPerItem, i, m_townItems[ i ] );
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace Town {
             m_currentTownLevel = townLevel;
 
             for (int i = 0; i < c_ItemsInTown; i++)
-                CreateItem(townLevel, 5, i, m_townItems[i]);
+                CreateItem(townLevel, c_LevelsPerItem, i, m_townItems[i]);
 
             ChangeTownPlatform(townLevel);
         }
@@ -243,7 +243,7 @@ namespace Town {
             // stacking a second FloatBehaviour when a town is rebuilt.
             if (islandLevel == 0 || islandLevel == 2 || islandLevel == 4)
             {
-                if (itemType == 2 && Mathf.Abs(itemLevel) != 100)
+                if (itemType == (int)ItemType.pet && Mathf.Abs(itemLevel) != 100)
                 {
                     if (townItem.gameObject.GetComponent<FloatBehaviour>() == null)
                     {

@@ -203,7 +203,7 @@ namespace Town {
             ItemState itemState = itemLevel > 0 ? ItemState.Normal : ItemState.Damaged;
             // Matches the floating rule in Town.CreateItem. Flying items use a different damaged
             // overlay.
-            bool flyingItem = (islandLevel == 0 || islandLevel == 2 || islandLevel == 4) && itemType == 2;
+            bool flyingItem = (islandLevel == 0 || islandLevel == 2 || islandLevel == 4) && itemType == (int)ItemType.pet;
 
             if ( Mathf.Abs ( itemLevel ) == 100 ) {
                 itemState = ItemState.Destroyed;

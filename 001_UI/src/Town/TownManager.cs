@@ -353,7 +353,7 @@ namespace Town{
             SendMetrics("Object_purchased_Done", (ItemType)itemSelection, newItemLevel, instance.PriceForItem(itemSelection, newItemLevel - 1));
             if (GameManager.instance.localUser.level == 0
                 && itemSelection == (int)ItemType.pet
-                && newItemLevel == 5)
+                && newItemLevel == Town.LevelsPerItem)
             {
                 GameServicesManager.instance.CompleteAchievement(GameServicesManager.AchievementId.PetCollector);
             }
@@ -482,7 +482,7 @@ namespace Town{
             SendMetrics("Object_repared_Done", (ItemType)itemSelection, itemLevel, instance.PriceForItem(itemSelection, itemLevel));
             if (GameManager.instance.localUser.level == 0
                 && itemSelection == (int)ItemType.pet
-                && newItemLevel == 5)
+                && newItemLevel == Town.LevelsPerItem)
             {
                 GameServicesManager.instance.CompleteAchievement(GameServicesManager.AchievementId.PetCollector);
             }
@@ -519,8 +519,8 @@ namespace Town{
 
         public Transform GetItemTransform(int itemIndex)
         {
-            TownItem textContainer = m_AttackTown.GetItem(itemIndex);
-            return textContainer.transform;
+            TownItem townItem = m_AttackTown.GetItem(itemIndex);
+            return townItem.transform;
         }
 
         public Transform GetAttackParent()

@@ -37,10 +37,9 @@ namespace UI
 			attackListItem.transform.SetParent(this.m_Grid.transform, false);
 			attackListItem.gameObject.SetActive(true);
 			this.m_Grid.SetLayoutVertical();
-			int index = 1;
-			index = 0;
+			int index = 0;
 			// Shows at most 10 revenge rows, matching c_MaxNumberOfItems.
-			while (index < Mathf.Min(revengeList.Count, 10))
+			while (index < Mathf.Min(revengeList.Count, c_MaxNumberOfItems))
 			{
 				AttackListItem revengeItem = this.CreateNewItem(index + 1);
 				User user = new User();
@@ -113,7 +112,7 @@ namespace UI
 					i++;
 				}
 			}
-			for (int j = 0; j < 5 + inviteOffset; j++)
+			for (int j = 0; j < c_MaxNumberOfInviteItems + inviteOffset; j++)
 			{
 				AttackInviteItem attackInviteItem = this.CreateInviteItem(j);
 				attackInviteItem.transform.SetParent(this.m_Grid.transform, false);
@@ -163,7 +162,7 @@ namespace UI
 		{
 			if (this.m_InviteItems == null)
 			{
-				this.m_InviteItems = new AttackInviteItem[5];
+				this.m_InviteItems = new AttackInviteItem[c_MaxNumberOfInviteItems];
 			}
 			if (this.m_InviteItems[pos] == null)
 			{

@@ -121,7 +121,7 @@ namespace WorldTiles
             // town goes on the new world's first tile, e.g. 6 existing tiles put the town on index
             // 6. Tiles must exist before AddTownToWorld indexes into the list.
             float worldPosz = 0;
-            int townPosition = 0;
+            int townPosition = c_TownPosition;
             if (m_WorldTiles.Count > 0)
             {
                 worldPosz = m_WorldTiles[m_LastTile].transform.position.z + m_TileZSize;
@@ -233,11 +233,11 @@ namespace WorldTiles
             {
                 // StopAtIndex subtracts one, so with 6 tiles per world an offset of 2 stops at
                 // index 12. With offset 0 the target is tile 1 of block nBlocks.
-                StopAtIndex((7) + (townBlockOffset - 1) * m_NumTilesInWorld );
+                StopAtIndex(7 + (townBlockOffset - 1) * m_NumTilesInWorld );
             }
             else
             {
-                StopAtIndex((1) + (nBlocks + townBlockOffset) * m_NumTilesInWorld);
+                StopAtIndex(1 + (nBlocks + townBlockOffset) * m_NumTilesInWorld);
             }
             MoveTiles(-c_MoveVelocity);
             // Only StopTiles, reached through ShouldStopTiles_NCV, clears m_IsMoving, so that must
@@ -251,11 +251,11 @@ namespace WorldTiles
            
             if (townBlockOffset != 0)
             {
-                StopAtIndex((7) + (townBlockOffset - 1) * m_NumTilesInWorld);
+                StopAtIndex(7 + (townBlockOffset - 1) * m_NumTilesInWorld);
             }
             else
             {
-                StopAtIndex((1) + (nBlocks + townBlockOffset) * m_NumTilesInWorld);
+                StopAtIndex(1 + (nBlocks + townBlockOffset) * m_NumTilesInWorld);
             }
             // A positive direction marks the trip as returning, which uses the shorter stop
             // distance and skips RepositionAfterMovement.
@@ -280,7 +280,7 @@ namespace WorldTiles
 
         public IEnumerator MoveToAttackPosition()
         {
-            StopAtIndex((7) + townBlockOffset * m_NumTilesInWorld);
+            StopAtIndex(7 + townBlockOffset * m_NumTilesInWorld);
             MoveTiles(-c_MoveVelocity);
             while (m_IsMoving)
                 yield return new WaitForEndOfFrame();
@@ -289,7 +289,7 @@ namespace WorldTiles
         public IEnumerator MoveToRevengePosition()
         {
             AudioController.Play("sfxTransition01");
-            StopAtIndex((7) + nBlocks * m_NumTilesInWorld + townBlockOffset * m_NumTilesInWorld);
+            StopAtIndex(7 + nBlocks * m_NumTilesInWorld + townBlockOffset * m_NumTilesInWorld);
             MoveTiles(-c_MoveVelocity);
             while (m_IsMoving)
                 yield return new WaitForEndOfFrame();
@@ -302,7 +302,7 @@ namespace WorldTiles
             // tiles stop.
             GameManager.instance.goingToSteal = false;
             GameManager.instance.goingToAttack = true;
-            StopAtIndex((7) + (townBlockOffset - 1)* m_NumTilesInWorld);
+            StopAtIndex(7 + (townBlockOffset - 1)* m_NumTilesInWorld);
             MoveTiles(-c_MoveVelocity);
             while (m_IsMoving)
                 yield return new WaitForEndOfFrame();
@@ -310,7 +310,7 @@ namespace WorldTiles
 
         public IEnumerator MoveToStealPosition()
         {
-            StopAtIndex((7) + townBlockOffset * m_NumTilesInWorld);
+            StopAtIndex(7 + townBlockOffset * m_NumTilesInWorld);
             MoveTiles(-c_MoveVelocity);
             while (m_IsMoving)
                 yield return new WaitForEndOfFrame();
@@ -365,20 +365,20 @@ namespace WorldTiles
             // outbound trip within 5.7.
             if (m_Returning)
             {
-                distance = (3.5f);
+                distance = 3.5f;
             }
             else if (GameManager.instance.goingToSteal)
             {
                 
-                distance = (5.7f);
+                distance = 5.7f;
             }
             else if (GameManager.instance.goingToAttack)
             {
-                distance = (5.7f);
+                distance = 5.7f;
             }
             else
             {
-                distance = (5.7f);
+                distance = 5.7f;
             }
             if (Vector3.Distance(new Vector3(0, 0, tileZ), new Vector3(0, 0, camZ)) <= distance)
             {

@@ -99,7 +99,7 @@ public class DayNightCycleController : MonoBehaviour
 
         // The skybox asset is cloned so runtime colour changes do not write into the shared
         // material asset.
-        mSkyboxMaterial = Instantiate<Material>(skyboxMaterialAsset) as Material;
+        mSkyboxMaterial = Instantiate<Material>(skyboxMaterialAsset);
         RenderSettings.skybox = mSkyboxMaterial;
     }
 

@@ -18,8 +18,8 @@ public class LookAtCamera : MonoBehaviour
         // The sprite is aimed at the anchor offset against the camera's facing, so it lies
         // parallel to the camera's view plane.
         myContainer = new GameObject();
-        myContainer.name = "GRP_" + gameObject.gameObject.name;
-        myContainer.transform.position = base.gameObject.transform.position;
+        myContainer.name = "GRP_" + gameObject.name;
+        myContainer.transform.position = gameObject.transform.position;
         myContainer.transform.SetParent(transform);
     }
 

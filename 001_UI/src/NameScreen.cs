@@ -71,7 +71,7 @@ public class NameScreen : MonoBehaviour
 		AudioController.Play("sfxBtnClick");
 
 		// An empty field falls back to the random placeholder name.
-		var name = string.IsNullOrEmpty(m_NameField.text) ? (m_RandomName) : (m_NameField.text);
+		var name = string.IsNullOrEmpty(m_NameField.text) ? m_RandomName : m_NameField.text;
 
 		// Every input is locked while the requests run; a failed reply unlocks them again.
 		m_Submit.interactable = false;

@@ -33,9 +33,7 @@ public class Whitelist : Singleton<Whitelist>, ICanvasRaycastFilter
         {
             pr = Camera.main.GetComponent<PhysicsRaycaster>();
         }
-        bool block = Block(sp, eventCamera);
-
-        return !block;
+        return !Block(sp, eventCamera);
     }
 
     public bool use

@@ -16,8 +16,7 @@ namespace Core
             var cs = new CryptoStream(ms, alg.CreateEncryptor(), CryptoStreamMode.Write);
             cs.Write(clearData, 0, clearData.Length);
             cs.Close();
-            var encryptedData = ms.ToArray();
-            return encryptedData;
+            return ms.ToArray();
         }
 
         public static string Encrypt(string clearText, string password)
@@ -67,8 +66,7 @@ namespace Core
             var cs = new CryptoStream(ms, alg.CreateDecryptor(), CryptoStreamMode.Write);
             cs.Write(cipherData, 0, cipherData.Length);
             cs.Close();
-            var decryptedData = ms.ToArray();
-            return decryptedData;
+            return ms.ToArray();
         }
 
         public static string Decrypt(string cipherText, string password)

@@ -166,7 +166,7 @@ namespace InApp
             if (product.locationId.Equals(StoreProductLocation.shop.ToString()))
             {
                 product.IsBestValueOffer = s_BestValueOffers[index];
-                return index = index + 1;
+                return index + 1;
             }
             return index;
         }

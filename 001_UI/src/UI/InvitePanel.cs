@@ -604,8 +604,8 @@ namespace UI
             for (i = 0; i < friends.Count; i++)
             {
                 var friend = (Dictionary<string, object>)friends[i];
-                friendId = (string)friend["id"].ToString();
-                friendName = (string)friend["name"].ToString();
+                friendId = friend["id"].ToString();
+                friendName = friend["name"].ToString();
                 friendPicUrl = FacebookHelper.GetPictureUrl(friend);
 
                 invitableFriends.Add(friendName + ";" + friendPicUrl);

@@ -22,8 +22,7 @@ namespace UI
         {
             get 
             {
-                var check = true;
-                return m_PopupScreenType1.gameObject.activeSelf == check;
+                return m_PopupScreenType1.gameObject.activeSelf;
             }
         }
 

@@ -149,8 +149,7 @@ namespace UI
 
         private string GetExtraEnergyUIText(int newEnergy)
         {
-            string text = string.Format(Language.Get("WHEEL_HUD_EXTRA_SPINS"), newEnergy - Constants.MaxSpinAmount);
-            return text;
+            return string.Format(Language.Get("WHEEL_HUD_EXTRA_SPINS"), newEnergy - Constants.MaxSpinAmount);
         }
     }
 }

@@ -105,8 +105,7 @@ namespace WorldResources
 
 			GameObject[] decoratorsPrefabs = Resources.LoadAll<GameObject>(townPathSufix + "townDecorations");
 
-			TownResources tRes = new TownResources(itemsSprites, tileTexture, platformTexture, decalTexture, decoratorsPrefabs);
-            return tRes;
+			return new TownResources(itemsSprites, tileTexture, platformTexture, decalTexture, decoratorsPrefabs);
         }
         public IEnumerator LoadTownResources(int townLevel)
         {

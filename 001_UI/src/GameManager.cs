@@ -466,7 +466,7 @@ public class GameManager : Singleton<GameManager>
 
 	void OnSpinResultReceived(int result)
 	{
-		// -1 marks a failed spin. Other values are matched against SpinPayload.SpinResults.
+		// -1 marks a failed spin. Other values are matched against SpinnerResult.ResultType.
 		if(result == -1)
 		{
 			UIManager.instance.ShowBasicPopUp(Language.Get("POPUP_GENERIC_ERROR_TITLE"), Language.Get("POPUP_SPIN_ERROR_TEXT"), true);
